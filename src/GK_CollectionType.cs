@@ -1,0 +1,8 @@
+/// <summary>
+/// Leaderboard scope: friends only or global.
+/// </summary>
+public enum GK_CollectionType
+{
+	FRIENDS,
+	GLOBAL
+};

@@ -1,0 +1,7 @@
+/// <summary>
+/// Match kind: turn-based or real-time.
+/// </summary>
+public enum GK_MatchType {
+	TurnBased,
+	RealTime
+};

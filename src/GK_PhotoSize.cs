@@ -1,0 +1,8 @@
+// A constant that specifies the size of the photo you want:
+public enum GK_PhotoSize {
+	/// <summary>
+	/// Small or normal player photo size.
+	/// </summary>
+	GKPhotoSizeSmall, 
+	GKPhotoSizeNormal 
+};

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class GameCenterListener : MonoBehaviour {
+    
+    //Listen for Load Player Score Result
+    private void OnPlayerScoreLoaded(GK_PlayerScoreLoadedResult result) {
+        if(result.IsSucceeded) {
+            GK_Score score = result.loadedScore;
+            long currentScore = score.GetLongScore();
+
+            // Only raises the leaderboard entry; an equal or higher stored score is left alone, so
+            // the device never lowers it.
+            if (currentScore < Singleton<GameManager>.Instance.HighScore)
+            {
+                // HighScore is cast to long to match the leaderboard's integer score type.
+                GameCenterManager.ReportScore((long)Singleton<GameManager>.Instance.HighScore, GameIds.ID_GameCenter.LeaderboardId);
+            }
+        }
+    }
+}
