@@ -141,11 +141,11 @@ public class AdmobManager : Singleton<AdmobManager>
 		if (!interstitial.IsLoaded())
 			yield break;
 		
-		// After the delay, the ad only appears if the game is still BEING_MUTED.
+		// After the delay, the ad only appears if the game is still IDLE, as game over leaves it.
 		yield return new WaitForSeconds(delay);
 
-		// show ad when game is being muted.
-        if (Singleton<GameManager>.Instance.State == eGAME_STATE.BEING_MUTED)
+		// show ad when game is idle.
+        if (Singleton<GameManager>.Instance.State == eGAME_STATE.IDLE)
         	interstitial.Show();
 	}
 

@@ -124,9 +124,9 @@ public class CachedDataManager : Singleton<CachedDataManager>
 			var memoryStream = new MemoryStream(encryptedBytes);
 			var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 			// The buffer is sized to the ciphertext, which is always at least the plaintext
-			// length, and a single Read is trusted to return all of it.
+			// length; one Read may return only part of it, so reading goes on to the end.
 			var decryptBytes = new byte[encryptedBytes.Length];
-			var readCount = cryptoStream.Read(decryptBytes, 0, decryptBytes.Length);
+			var readCount = cryptoStream.ReadAtLeast(decryptBytes, decryptBytes.Length, false);
 			memoryStream.Close();
 			cryptoStream.Close();
 

@@ -1,7 +1,13 @@
 using UnityEngine;
 
 public class GameCenterListener : MonoBehaviour {
-    
+
+    // Registers for the player's leaderboard score and asks for it once.
+    private void Start() {
+        GameCenterManager.OnPlayerScoreLoaded += OnPlayerScoreLoaded;
+        GameCenterManager.LoadCurrentPlayerScore(GameIds.ID_GameCenter.LeaderboardId);
+    }
+
     //Listen for Load Player Score Result
     private void OnPlayerScoreLoaded(GK_PlayerScoreLoadedResult result) {
         if(result.IsSucceeded) {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public enum ePHASE_END_TYPE { SCORE, TIME, TUTORIAL }
-public enum ePHASE_STATE { READY, RUN, DONE }
 
 /// <summary>
 /// Runs one gameplay phase: waits breakTime seconds, then runs until the score, time or tutorial
@@ -147,8 +145,8 @@ public class PhaseController : MonoBehaviour
         state = ePHASE_STATE.DONE;
 
 
-        // No sound while the UI is in the START phase.
-        if (sound && Singleton<UIManager>.Instance.Phase != eUI_PHASE.START)
+        // No sound while the UI is in the HOME phase.
+        if (sound && Singleton<UIManager>.Instance.Phase != eUI_PHASE.HOME)
         {
             Singleton<SoundManager>.Instance.Play(eRESERVED_SOUND.NEXT, eSOUND_CHANNEL.FIXED_NEXT, false);
         }

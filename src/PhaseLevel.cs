@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum ePHASE_DIFFICULTY { EASY, NORMAL, HARD, EXTREME, GOD, TUTORIAL }
 
 [System.Serializable]
 public class PhaseLevel

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public enum ePROTECTOR_STATE { STABLE, DESTROYED, RESET }
 
 /// <summary>
 /// Two shield halves that spread apart with the rotator's speed while the core is stable and fold

@@ -41,9 +41,9 @@ public class UIDebugLabel : Singleton<UIDebugLabel>
     }
 
     private void LogOnUI(String log, eDEBUG_LEVEL type) {
-        // In non-debug builds only levels below DEBUG_LOG reach the screen; every public overload
+        // In non-debug builds only levels below DEBUG_ERROR reach the screen; every public overload
         // but one passes DEBUG_ERROR.
-        if (!Debug.isDebugBuild && type >= eDEBUG_LEVEL.DEBUG_LOG) {
+        if (!Debug.isDebugBuild && type >= eDEBUG_LEVEL.DEBUG_ERROR) {
             return;
         }
 

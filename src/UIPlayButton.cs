@@ -42,7 +42,7 @@ public class UIPlayButton : UIButton
 		{
 			if(!this.mute)
 			{
-				Singleton<SoundManager>.Instance.Play(audioClip : this.clickingSound, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+				Singleton<SoundManager>.Instance.Play(label : this.clickingSound, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 			}
 
 			Singleton<UIManager>.Instance.Play();

@@ -25,13 +25,13 @@ public class UIPopupDialog : MonoBehaviour
 
 		this.gameObject.SetActive(true);
 
-		Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.POPUP, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+		Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.POPUP, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 	}
 
 
 	public void Hide()
 	{
-		Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+		Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 		StartCoroutine(HideProcess());
 	}

@@ -109,7 +109,7 @@ public class UIProtectorItem : MonoBehaviour
 				return;
 			}
 					
-			Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.EQUIP, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+			Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.EQUIP, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 			//When player purchased item, item should be equip.
 			this.toggle.isOn = true;
@@ -130,7 +130,7 @@ public class UIProtectorItem : MonoBehaviour
 			// Reward items cannot be bought; they unlock only by meeting their requirement.
 			if(isRewardItem)
 			{
-				Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.CLICK_ERROR, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+				Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.CLICK_ERROR, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 				return;
 			}
@@ -142,7 +142,7 @@ public class UIProtectorItem : MonoBehaviour
 				// restores the price.
 				if(this.notEnoughLabel.activeSelf == false)
 				{
-					Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.CLICK_ERROR, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+					Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.CLICK_ERROR, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 				
 					this.notEnoughLabel.SetActive(true);
 					this.virtualPrice.gameObject.SetActive(false);
@@ -157,7 +157,7 @@ public class UIProtectorItem : MonoBehaviour
 			// that window buys.
 			if(this.buyLabel.activeSelf == false)
 			{
-				Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+				Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 				
 				this.buyLabel.SetActive(true);
 				this.virtualPrice.gameObject.SetActive(false);

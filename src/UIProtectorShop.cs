@@ -162,7 +162,7 @@ public class UIProtectorShop : MonoBehaviour
 			//If shop is opened right now(meaning that user try to purchase item), it has to be equipped.
 			if(gameObject.activeSelf && itemData.IsRewardItem == false && itemData.isPurchased)
 			{
-				Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.EQUIP, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+				Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.EQUIP, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 				itemData.linkedUI.Equip();
 			}

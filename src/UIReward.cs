@@ -69,7 +69,7 @@ public class UIReward : MonoBehaviour
 	//Public.
 	public void PlayUnityAds()
 	{
-		Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+		Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.COMMON_CLICK, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 		UnityAdsHelper.ShowAd("rewardedVideoZone", RewardUserForWatchingVideoAds);
 		// Hidden right away so the ad cannot be started twice on one screen.
@@ -103,7 +103,7 @@ public class UIReward : MonoBehaviour
 
 	private IEnumerator GiveFreeGiftProcess()
 	{
-		Singleton<SoundManager>.Instance.Play(reservedSound : eRESERVED_SOUND.POPUP, channel : eSOUND_CHANNEL.EFFECT, mute : false);
+		Singleton<SoundManager>.Instance.Play(label : eRESERVED_SOUND.POPUP, channel : eSOUND_CHANNEL.EFFECT, loop : false);
 
 		this.freeGiftIconAnimationCached.Play("giftOpen");
 

@@ -57,8 +57,8 @@ public class UIStage : MonoBehaviour
 		//Target clearing rate.
 		PhaseController currentPhase = Singleton<PhaseManager>.Instance.CurrentPhase;
 
-		// The gauge freezes while the phase is ON_FALLING.
-		if(currentPhase != null && currentPhase.State != ePHASE_STATE.ON_FALLING)
+		// The gauge freezes while the phase is READY.
+		if(currentPhase != null && currentPhase.State != ePHASE_STATE.READY)
 		{
 			this.gauge.rectTransform.localScale = new Vector2(currentPhase.ProgressRate, 1.0f);
 		}
