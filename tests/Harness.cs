@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using GooglePlayGames;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One start of the game in the test process, through the example's own scene and commands: a fresh
+/// data folder (unless one is handed on), a fixed seed and no state left by another test. What the
+/// game prints is kept and returned by each command.
+/// </summary>
+internal sealed class Game : IDisposable
+{
+    internal readonly string DataPath;
+    readonly RuntimePlatform platform;
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console;
+    readonly Session session;
+
+    internal Game(RuntimePlatform platform = RuntimePlatform.Android, string dataPath = null, int seed = 1)
+    {
+        this.platform = platform;
+        DataPath = dataPath ?? NewDataFolder();
+        console = Console.Out;
+        Console.SetOut(output);
+        SoomlaStore.Reset();
+        Everyplay.Reset();
+        GameCenterManager.Reset();
+        IOSSharedApplication.Reset();
+        UIPopupDialog.PopupOpened = false;
+        CachedDataManager.LastFreeGiftReceivedTime = DateTime.MinValue;
+        typeof(GooglePlayManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)
+            .SetValue(null, Activator.CreateInstance(typeof(GooglePlayManager), true));
+        session = new Session(platform, DataPath, seed);
+    }
+
+    /// <summary>A game whose tutorial was played on an earlier start, started again on the home screen.</summary>
+    internal static Game AtHome(RuntimePlatform platform = RuntimePlatform.Android, int seed = 1)
+    {
+        string data = NewDataFolder();
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"cosmos-game-tutorial-done\":1},\"strings\":{}}");
+        var game = new Game(platform, data, seed);
+        game.Do("wait 3");
+        return game;
+    }
+
+    /// <summary>The scene object of that name.</summary>
+    internal static GameObject Find(string name) => Engine.objects.Find(go => go.name == name);
+
+    internal static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "cosmos-test-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>Runs the commands and returns what the game printed meanwhile.</summary>
+    internal string Do(params string[] commands)
+    {
+        int start = output.GetStringBuilder().Length;
+        foreach (string command in commands)
+            session.Run(command);
+        return output.ToString().Substring(start);
+    }
+
+    internal string Output => output.ToString();
+
+    /// <summary>The first line of `screen`: phase, state, stage, score, best, stars and core.</summary>
+    internal string State => Do("screen").Split('\n')[0].Trim();
+
+    internal string Shown => Do("screen").Split('\n')[1].Trim();
+
+    /// <summary>Ends this start and starts the game again on the same data folder.</summary>
+    internal Game Restart(int seed = 1)
+    {
+        Dispose();
+        return new Game(platform, DataPath, seed);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception", output.ToString());
+    }
+
+    /// <summary>Runs the example as its own process, for the paths that end the program.</summary>
+    internal static (int exitCode, string output) RunProcess(string dataPath, string platform, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        foreach (string arg in new[] { typeof(Session).Assembly.Location, "--platform", platform, "--data", dataPath, "--seed", "1" })
+            start.ArgumentList.Add(arg);
+        using Process process = Process.Start(start);
+        process.StandardInput.Write(string.Join("\n", commands) + "\n");
+        process.StandardInput.Close();
+        string text = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return (process.ExitCode, text);
+    }
+}
