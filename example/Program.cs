@@ -54,10 +54,11 @@ internal sealed class Session
 {
     readonly Scene scene;
 
-    internal Session(RuntimePlatform platform, string dataPath, int seed)
+    internal Session(RuntimePlatform platform, string dataPath, int seed, SystemLanguage language = SystemLanguage.English)
     {
         Engine.Reset();
         Application.platform = platform;
+        Application.systemLanguage = language;
         Application.persistentDataPath = dataPath;
         Application.version = Scene.Version;
         UnityEngine.Random.Seed(seed);

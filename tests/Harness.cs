@@ -22,7 +22,7 @@ internal sealed class Game : IDisposable
     readonly TextWriter console;
     readonly Session session;
 
-    internal Game(RuntimePlatform platform = RuntimePlatform.Android, string dataPath = null, int seed = 1)
+    internal Game(RuntimePlatform platform = RuntimePlatform.Android, string dataPath = null, int seed = 1, SystemLanguage language = SystemLanguage.English)
     {
         this.platform = platform;
         DataPath = dataPath ?? NewDataFolder();
@@ -36,7 +36,7 @@ internal sealed class Game : IDisposable
         CachedDataManager.LastFreeGiftReceivedTime = DateTime.MinValue;
         typeof(GooglePlayManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)
             .SetValue(null, Activator.CreateInstance(typeof(GooglePlayManager), true));
-        session = new Session(platform, DataPath, seed);
+        session = new Session(platform, DataPath, seed, language);
     }
 
     /// <summary>A game whose tutorial was played on an earlier start, started again on the home screen.</summary>
