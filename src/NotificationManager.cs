@@ -30,7 +30,8 @@ public class NotificationManager : MonoBehaviour
 
 
         // Packs the version as major, two digits minor, two digits build, e.g. 1.2.3 gives 10203;
-        // minor or build above 99 overlap the next field. A missing build part counts as 0.
-        return parts.Major * 10000 + parts.Minor * 100 + Math.Max(parts.Build, 0);
+        // minor or build above 99 overlap the next field. A missing build part is -1, so 1.2 gives
+        // 10199.
+        return parts.Major * 10000 + parts.Minor * 100 + parts.Build;
     }
 }

@@ -231,7 +231,7 @@ public class ServicesTests
 
     [Theory]
     [InlineData("1.2.3", 10203)]
-    [InlineData("1.2", 10200)]
+    [InlineData("1.2", 10199)]
     public void VersionNumberPacksMajorMinorAndBuild(string version, int packed)
     {
         using var game = new Game();
