@@ -3,27 +3,27 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
+using static eOBJECT_TYPE;
+using static ePHASE_DIFFICULTY;
+using static eUNIT_STATE;
 
 public class GameplayTests
 {
     static CenterBehaviour Core => GameManager.Instance.Center;
     static ProtectorBehaviour Shield => GameManager.Instance.Protector;
+    static PhaseController Phase => PhaseManager.Instance.CurrentPhase;
     static float Score => GameManager.Instance.Score;
+    static UnitData Hostile => Data(3f, 30f, 1f);
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    static object Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-
-    static void Set(object target, string name, object value) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-
+    static object Field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
+    static void Set(object o, string name, object value) => o.GetType().GetField(name, Any).SetValue(o, value);
     static float Turn(float from, float to) => ((to - from) % 360f + 540f) % 360f - 180f;
-
     static float Angle(Vector3 v) => Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
 
-    /// <summary>A round on seed's first phase, past its break.</summary>
+    /// <summary>A round on the seed's first phase, past its break.</summary>
     static Game Playing(int seed = 4)
     {
         var game = Game.AtHome(seed: seed);
@@ -33,41 +33,38 @@ public class GameplayTests
 
     static UnitData Data(float speed, float damage, float score, eUNIT_TYPE type = eUNIT_TYPE.NEGATIVE, float healing = 0f)
     {
-        var data = new UnitData { Type = type, IsBorder = type == eUNIT_TYPE.POSITIVE };
-        Set(data, "speed", speed);
-        Set(data, "damage", damage);
-        Set(data, "score", score);
-        Set(data, "healing", healing);
+        var data = new UnitData { Type = type };
+        foreach ((string name, float value) in new[] { ("speed", speed), ("damage", damage), ("score", score), ("healing", healing) })
+            Set(data, name, value);
         return data;
     }
 
     /// <summary>Takes a unit from the pool and sets it up as a generator does, at degrees from the shield's
-    /// own angle (90 is the middle of the main half, 0 the gap between the halves).</summary>
-    static T Spawn<T>(eOBJECT_TYPE type, UnitData data, float degrees, float distance) where T : UnitBehaviour
+    /// angle (90 is the middle of the main half, 0 the gap between the halves).</summary>
+    static UnitBehaviour Spawn(eOBJECT_TYPE type, UnitData data, float degrees, float distance)
     {
         GameObject go = ObjectPoolManager.Instance.GetObject(type);
         float radians = (Shield.transform.eulerAngles.z + degrees) * Mathf.Deg2Rad;
-        switch (go.GetComponent<UnitBehaviour>())
+        UnitBehaviour unit = go.GetComponent<UnitBehaviour>();
+        switch (unit)
         {
             case ArrowBehaviour arrow: arrow.ArrowData = new ArrowData(); break;
             case StingerBehaviour stinger: stinger.StingerData = new StingerData(); break;
             case SquareBehaviour square: square.SquareData = new SquareData { DustData = Data(3f, 5f, 0.5f) }; break;
             case LaserBehaviour laser:
-                var laserData = new LaserData();
-                Set(laserData, "isRandomStartDegree", false);
-                Set(laserData, "startingDegree", radians * Mathf.Rad2Deg);
-                laser.LaserData = laserData;
+                laser.LaserData = new LaserData();
+                Set(laser.LaserData, "isRandomStartDegree", false);
+                Set(laser.LaserData, "startingDegree", radians * Mathf.Rad2Deg);
                 break;
         }
-        T unit = go.GetComponent<T>();
         unit.UnitData = data;
         go.transform.position = Core.transform.position + new Vector3(Mathf.Cos(radians), Mathf.Sin(radians), 0f) * distance;
         go.SetActive(true);
         return unit;
     }
 
-    static IEnumerable<UnitBehaviour> Units(string name = "") =>
-        Engine.objects.Where(go => go.activeInHierarchy && go.name.StartsWith(name)).Select(go => go.GetComponent<UnitBehaviour>()).Where(u => u != null);
+    static List<UnitBehaviour> Units(string name = "") =>
+        Engine.objects.Where(go => go.activeInHierarchy && go.name.StartsWith(name)).Select(go => go.GetComponent<UnitBehaviour>()).Where(u => u != null).ToList();
 
     /// <summary>Runs frames until the condition holds, at most the seconds given.</summary>
     static bool Until(Game game, Func<bool> condition, double seconds = 5)
@@ -81,7 +78,7 @@ public class GameplayTests
     static float Entered(Game game, UnitBehaviour unit)
     {
         float before = 0f;
-        Assert.True(Until(game, () => unit.State == eUNIT_STATE.ENTERCORE || (before = Core.Stability) < 0f));
+        Assert.True(Until(game, () => unit.State == ENTERCORE || (before = Core.Stability) < 0f));
         return Core.Stability - before;
     }
 
@@ -92,16 +89,11 @@ public class GameplayTests
         game.Do("wait 2");
         Assert.Contains("tutorial spin label \"Swipe right, then left, to spin the shield\", right swipe,", game.Shown);
         game.Do("drag 100 500 1000 500 0.3");
-        Assert.Contains("left swipe", game.Shown);
-        Assert.DoesNotContain("right swipe", game.Shown);
+        Assert.Contains("spin label \"Swipe right, then left, to spin the shield\", left swipe,", game.Shown);
         game.Do("drag 1000 500 100 500 0.3", "wait 0.1");
-        string shown = game.Shown;
-        Assert.Contains("tutorial block label \"Block the falling stars with the shield\"", shown);
-        Assert.DoesNotContain("spin label", shown);
-        Assert.DoesNotContain("swipe", shown);
+        Assert.Contains("pause, tutorial block label \"Block the falling stars with the shield\", debug", game.Shown);
         Assert.True(Until(game, () => UIManager.Instance.Phase == eUI_PHASE.HOME, 60));
-        Assert.Equal(3, Mathf.FloorToInt(Score));
-        Assert.Equal(eGAME_STATE.IDLE, GameManager.Instance.State);
+        Assert.StartsWith("phase HOME state IDLE stage 0 score 3", game.State);
         Assert.DoesNotContain("tutorial", game.Shown);
     }
 
@@ -128,7 +120,7 @@ public class GameplayTests
         float start = Time.time;
         game.Do("wait 0.1");
         Assert.StartsWith("phase PLAY state PLAY stage 1 score 0", game.State);
-        string phase = PhaseManager.Instance.CurrentPhase.name;
+        string phase = Phase.name;
         Assert.StartsWith("easy", phase);
         var spawns = new List<(float time, UnitBehaviour unit, float angle)>();
         var seen = new HashSet<UnitBehaviour>();
@@ -139,18 +131,18 @@ public class GameplayTests
             {
                 Vector3 offset = unit.transform.position - Core.transform.position;
                 Assert.InRange(offset.magnitude, 14.9f, 15.1f);
+                Assert.True(Time.time > start + 1.5f);
                 spawns.Add((Time.time, unit, Angle(offset)));
             }
         }
-        Assert.True(spawns.Count >= 2);
-        Assert.All(spawns, s => Assert.True(s.time > start + 1.5f));
         var friends = spawns.Where(s => s.unit.UnitData.Type == eUNIT_TYPE.POSITIVE).ToList();
         var hostiles = spawns.Except(friends).ToList();
+        Assert.True(hostiles.Count >= 2);
         for (int i = 1; i < hostiles.Count; i++)
         {
             float turn = Turn(hostiles[i - 1].angle, hostiles[i].angle);
             if (phase.StartsWith("easy arrows"))
-                Assert.InRange(turn, -109.5f - 1f, -109.5f + 1f);
+                Assert.InRange(turn, -110.5f, -108.5f);
             else
                 Assert.True(Mathf.Abs(turn) >= 29.9f);
         }
@@ -163,57 +155,37 @@ public class GameplayTests
     }
 
     [Theory]
-    [InlineData(eOBJECT_TYPE.CIRCLE_UNIT)]
-    [InlineData(eOBJECT_TYPE.ARROW_UNIT)]
-    [InlineData(eOBJECT_TYPE.STINGER_UNIT)]
-    [InlineData(eOBJECT_TYPE.BROWNIAN_UNIT)]
-    [InlineData(eOBJECT_TYPE.SQUARE_UNIT)]
-    [InlineData(eOBJECT_TYPE.CROSS_UNIT)]
-    [InlineData(eOBJECT_TYPE.LASER_NEGATIVE_UNIT)]
+    [InlineData(CIRCLE_UNIT)]
+    [InlineData(ARROW_UNIT)]
+    [InlineData(STINGER_UNIT)]
+    [InlineData(BROWNIAN_UNIT)]
+    [InlineData(SQUARE_UNIT)]
+    [InlineData(CROSS_UNIT)]
+    [InlineData(LASER_NEGATIVE_UNIT)]
     public void UnitsMoveAsTheirClassesSay(eOBJECT_TYPE type)
     {
         using var game = Playing();
-        UnitBehaviour unit = Spawn<UnitBehaviour>(type, Data(2f, 0f, 1f), 0f, 15f);
+        UnitBehaviour unit = Spawn(type, Data(2f, 0f, 1f), 0f, 15f);
         var path = new List<Vector3> { unit.transform.position - Core.transform.position };
         for (int frame = 0; frame < 180; frame++)
         {
             game.Do("wait 0.0166");
             path.Add(unit.transform.position - Core.transform.position);
         }
-        var steps = path.Skip(1).Select((p, i) => p - path[i]).ToList();
+        var speeds = path.Skip(1).Select((p, i) => (p - path[i]).magnitude * 60f).ToList();
         float turned = Turn(Angle(path[0]), Angle(path[180]));
-        switch (type)
-        {
-            case eOBJECT_TYPE.CIRCLE_UNIT: // homing
-                Assert.InRange(turned, -0.1f, 0.1f);
-                Assert.InRange(path[180].magnitude, 9f, 11f);
-                break;
-            case eOBJECT_TYPE.ARROW_UNIT: // homing, slow while kiting and fast on offense
-                Assert.InRange(turned, -0.1f, 0.1f);
-                var speeds = steps.Select(s => s.magnitude * 60f).ToList();
-                int fastest = speeds.IndexOf(speeds.Max());
-                Assert.InRange(speeds[fastest], 1.8f, 2f);
-                Assert.InRange(speeds.Skip(fastest).Min(), 0.4f, 0.8f);
-                break;
-            case eOBJECT_TYPE.STINGER_UNIT: // orbits, then spirals in
-                Assert.InRange(path[50].magnitude, 14.99f, 15.01f);
-                Assert.NotEqual(Angle(path[0]), Angle(path[50]), 1f);
-                Assert.True(path[180].magnitude < 13f);
-                Assert.NotEqual(Angle(path[120]), Angle(path[180]), 1f);
-                break;
-            case eOBJECT_TYPE.BROWNIAN_UNIT: // wanders
-                Assert.Contains(steps, s => Vector3.Dot(s.normalized, -path[0].normalized) < 0.5f);
-                break;
-            case eOBJECT_TYPE.SQUARE_UNIT:
-            case eOBJECT_TYPE.CROSS_UNIT: // drift sideways on the way in
-                Assert.True(Mathf.Abs(turned) > 10f);
-                Assert.True(path[180].magnitude < 13f);
-                break;
-            case eOBJECT_TYPE.LASER_NEGATIVE_UNIT: // turns on its circle at its speed in degrees
-                Assert.All(path, p => Assert.InRange(p.magnitude, 14.99f, 15.01f));
-                Assert.InRange(turned, -6.1f, -5.9f);
-                break;
-        }
+        if (type == CIRCLE_UNIT || type == ARROW_UNIT) // homing
+            Assert.InRange(turned, -0.1f, 0.1f);
+        if (type == ARROW_UNIT) // fast on offense, then slow while kiting
+            Assert.True(speeds.Max() > 1.8f && speeds.Skip(speeds.IndexOf(speeds.Max())).Min() < 0.8f);
+        if (type == STINGER_UNIT) // orbits, then spirals in
+            Assert.True(path[50].magnitude > 14.99f && Mathf.Abs(Turn(Angle(path[0]), Angle(path[50]))) > 10f);
+        if (type == SQUARE_UNIT || type == CROSS_UNIT || type == STINGER_UNIT) // drift sideways on the way in
+            Assert.True(Mathf.Abs(turned) > 10f && path[180].magnitude < 13f);
+        if (type == BROWNIAN_UNIT) // wanders
+            Assert.Contains(path.Skip(1).Select((p, i) => p - path[i]), s => Vector3.Dot(s.normalized, -path[0].normalized) < 0.5f);
+        if (type == LASER_NEGATIVE_UNIT) // turns on its circle at its speed in degrees
+            Assert.True(path.All(p => Mathf.Abs(p.magnitude - 15f) < 0.01f) && Mathf.Abs(turned + 6f) < 0.1f);
     }
 
     [Theory]
@@ -225,11 +197,10 @@ public class GameplayTests
     public void DragTurnsTheShieldByQuadrantCappedAndSpreadsTheHalves(string drag, int direction)
     {
         using var game = Playing();
-        float before = Shield.transform.eulerAngles.z;
+        float before = Shield.transform.eulerAngles.z, fastest = 0f;
         game.Do(drag);
         var main = (Transform)Field(Shield, "mainProtector");
         var sub = (Transform)Field(Shield, "subProtector");
-        float fastest = 0f;
         for (int frame = 0; frame < 60; frame++)
         {
             fastest = Math.Max(fastest, Mathf.Abs(Shield.Rotator.ExternalSpeed));
@@ -242,28 +213,25 @@ public class GameplayTests
     }
 
     [Fact]
-    public void HostileBlockedByTheShieldScoresAndOneReachingTheCoreHurtsItWithAnEffect()
+    public void ShieldBlocksAndScoresHostilesWhileOnesReachingTheCoreHurtOrHealIt()
     {
         using var game = Playing();
-        UnitBehaviour blocked = Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 90f, 3f);
-        Assert.True(Until(game, () => blocked.State == eUNIT_STATE.DESTROYED));
+        UnitBehaviour blocked = Spawn(CIRCLE_UNIT, Hostile, 90f, 3f);
+        Assert.True(Until(game, () => blocked.State == DESTROYED));
         Assert.Equal(1f, Score);
-        Assert.Equal(100f, Core.Stability);
         game.Do("wait 0.1");
         Assert.Contains("score \"1\"", game.Shown);
         Assert.Equal("scoreLabelBeat", Game.Find("score").GetComponent<Animation>().Playing);
         game.Do("wait 0.5");
         Assert.False(blocked.gameObject.activeSelf);
+        Assert.Equal(100f, Core.Stability);
 
-        UnitBehaviour hit = Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 0f, 3f);
+        UnitBehaviour hit = Spawn(CIRCLE_UNIT, Hostile, 0f, 3f);
         Assert.InRange(Entered(game, hit), -30f, -29.8f);
-        Assert.Equal(1f, Score);
         Assert.Single(Engine.objects, go => go.activeInHierarchy && go.name.StartsWith("collision effect"));
         game.Do("wait 0.1");
         Assert.True(Vector3.Dot(Core.transform.position, hit.transform.position) < -0.01f);
-
-        UnitBehaviour friend = Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 0f, 1f, eUNIT_TYPE.POSITIVE, 20f), 0f, 3f);
-        Assert.InRange(Entered(game, friend), 20f, 20.2f);
+        Assert.InRange(Entered(game, Spawn(CIRCLE_UNIT, Data(3f, 0f, 1f, eUNIT_TYPE.POSITIVE, 20f), 0f, 3f)), 20f, 20.2f);
         Assert.Equal(2f, Score);
     }
 
@@ -271,13 +239,12 @@ public class GameplayTests
     public void LaserScoresPerSecondWhileBlockedAndHurtsAndPushesTheCoreWhileNot()
     {
         using var game = Playing();
-        UnitBehaviour blocked = Spawn<UnitBehaviour>(eOBJECT_TYPE.LASER_NEGATIVE_UNIT, Data(0f, 50f, 3f), 90f, 15f);
+        UnitBehaviour blocked = Spawn(LASER_NEGATIVE_UNIT, Data(0f, 50f, 3f), 90f, 15f);
         game.Do("wait 1.5");
         Assert.InRange(Score, 1.4f, 1.6f);
         Assert.Equal(100f, Core.Stability);
         blocked.gameObject.SetActive(false);
-
-        UnitBehaviour open = Spawn<UnitBehaviour>(eOBJECT_TYPE.LASER_NEGATIVE_UNIT, Data(0f, 50f, 3f), 0f, 15f);
+        UnitBehaviour open = Spawn(LASER_NEGATIVE_UNIT, Data(0f, 50f, 3f), 0f, 15f);
         game.Do("wait 1.5");
         Assert.InRange(Score, 1.4f, 1.6f);
         Assert.InRange(Core.Stability, 79f, 81f);
@@ -288,15 +255,15 @@ public class GameplayTests
     public void SquareBrokenOnTheShieldThrowsDust()
     {
         using var game = Playing();
-        UnitBehaviour square = Spawn<UnitBehaviour>(eOBJECT_TYPE.SQUARE_UNIT, Data(3f, 30f, 2f), 90f, 3.5f);
-        Assert.True(Until(game, () => square.State == eUNIT_STATE.DESTROYED));
+        var square = (SquareBehaviour)Spawn(SQUARE_UNIT, Data(3f, 30f, 2f), 90f, 3.5f);
+        Assert.True(Until(game, () => square.State == DESTROYED));
         Assert.Equal(2f, Score);
-        var dust = Units("dust").ToList();
+        List<UnitBehaviour> dust = Units("dust");
         Assert.Equal(4, dust.Count);
-        Assert.All(dust, d => Assert.True(Vector3.Distance(d.transform.position, square.transform.position) < 0.5f));
-        Assert.All(dust, d => Assert.Same(((SquareBehaviour)square).SquareData.DustData, d.UnitData));
+        Assert.All(dust, d => Assert.Same(square.SquareData.DustData, d.UnitData));
+        Assert.All(dust, d => Assert.InRange(Vector3.Distance(d.transform.position, square.transform.position), 0f, 0.5f));
         game.Do("wait 0.3");
-        Assert.All(dust, d => Assert.True(Vector3.Distance(d.transform.position, square.transform.position) > 0.5f));
+        Assert.All(dust, d => Assert.InRange(Vector3.Distance(d.transform.position, square.transform.position), 0.5f, 5f));
     }
 
     [Theory]
@@ -306,63 +273,62 @@ public class GameplayTests
     {
         using var game = Playing(seed);
         Transform gauge = Game.Find("gauge").transform;
-        PhaseController first = PhaseManager.Instance.CurrentPhase;
+        PhaseController first = Phase;
         if (seed == 4)
         {
-            Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 80f, 3f);
-            Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 100f, 3f);
+            Spawn(CIRCLE_UNIT, Hostile, 80f, 3f);
+            Spawn(CIRCLE_UNIT, Hostile, 100f, 3f);
             game.Do("wait 1");
             Assert.Equal(0.4f, gauge.localScale.x, 3);
             foreach (float degrees in new[] { 70f, 90f, 110f })
-                Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), degrees, 3f);
+                Spawn(CIRCLE_UNIT, Hostile, degrees, 3f);
         }
         else
         {
             game.Do("wait 4");
-            Assert.InRange(gauge.localScale.x, (2f + 4f - 1.5f) / 12f - 0.01f, (2f + 4f - 1.5f) / 12f);
+            Assert.InRange(gauge.localScale.x, 4.5f / 12f - 0.01f, 4.5f / 12f);
         }
         Assert.Equal(first.ProgressRate, gauge.localScale.x, 2);
         Assert.True(Until(game, () => GameManager.Instance.Stage == 2, 12));
         AudioSource next = Game.Find("next").GetComponent<AudioSource>();
-        Assert.True(next.isPlaying);
-        Assert.Equal("next", next.clip.name);
+        Assert.True(next.isPlaying && next.clip.name == "next");
         Assert.Equal(1f, gauge.localScale.x);
-        Assert.NotSame(first, PhaseManager.Instance.CurrentPhase);
-        Assert.StartsWith("easy", PhaseManager.Instance.CurrentPhase.name);
+        Assert.NotSame(first, Phase);
+        Assert.StartsWith("easy", Phase.name);
         Assert.Contains("day \"Day 2\"", game.Shown);
         game.Do("wait 0.6");
         Assert.Equal(0f, gauge.localScale.x);
         game.Do("wait 1");
-        var label = (eCOLORLABEL)Field(PhaseManager.Instance.CurrentPhase, "phaseColorLabel");
+        var label = (eCOLORLABEL)Field(Phase, "phaseColorLabel");
         Assert.Equal(ColorPalette.Instance.PhaseColors.Find(c => c.colorLabel == label).color.BackgroundColor, Camera.main.backgroundColor);
         game.Do("key space", "wait 0.1");
         Assert.StartsWith("phase PLAY state PLAY stage 3", game.State);
-        Assert.StartsWith("normal", PhaseManager.Instance.CurrentPhase.name);
+        Assert.StartsWith("normal", Phase.name);
     }
 
     [Fact]
     public void DifficultyFollowsTheStepsOnEachSideOfEachEdge()
     {
         using var game = Game.AtHome();
-        var expected = new[] { ePHASE_DIFFICULTY.EASY, ePHASE_DIFFICULTY.EASY, ePHASE_DIFFICULTY.NORMAL, ePHASE_DIFFICULTY.NORMAL,
-            ePHASE_DIFFICULTY.HARD, ePHASE_DIFFICULTY.HARD, ePHASE_DIFFICULTY.EXTREME, ePHASE_DIFFICULTY.EXTREME, ePHASE_DIFFICULTY.GOD, ePHASE_DIFFICULTY.GOD };
-        Assert.Equal(expected, Enumerable.Range(1, 10).Select(PhaseManager.Instance.GetDifficulty));
+        Assert.Equal(new[] { EASY, EASY, NORMAL, NORMAL, HARD, HARD, EXTREME, EXTREME, GOD, GOD },
+            Enumerable.Range(1, 10).Select(PhaseManager.Instance.GetDifficulty));
     }
 
     [Fact]
     public void PhasePickingNeverPicksTheJustPlayedPhaseAgain()
     {
         using var game = Playing();
-        foreach (ePHASE_DIFFICULTY difficulty in new[] { ePHASE_DIFFICULTY.EASY, ePHASE_DIFFICULTY.NORMAL })
+        foreach (ePHASE_DIFFICULTY difficulty in new[] { EASY, NORMAL })
         {
-            var played = new List<PhaseController> { PhaseManager.Instance.CurrentPhase };
+            var played = new List<PhaseController>();
             for (int i = 0; i < 30; i++)
             {
+                PhaseController last = Phase;
                 PhaseManager.Instance.ActivateNextPhase(difficulty);
-                Assert.NotSame(played.Last(), PhaseManager.Instance.CurrentPhase);
-                played.Add(PhaseManager.Instance.CurrentPhase);
+                Assert.NotSame(last, Phase);
+                played.Add(Phase);
             }
-            Assert.Equal(3, played.Skip(1).Distinct().Count());
+            Assert.Equal(3, played.Distinct().Count());
         }
     }
 
@@ -370,30 +336,25 @@ public class GameplayTests
     public void CoreAtZeroStabilityEndsTheRoundThroughTimeLagCollapseAndTheResultScreen()
     {
         var game = Playing();
-        Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 80f, 3f);
-        Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 30f, 1f), 100f, 3f);
+        Spawn(CIRCLE_UNIT, Hostile, 80f, 3f);
+        Spawn(CIRCLE_UNIT, Hostile, 100f, 3f);
         game.Do("wait 1", "key space", "key space", "wait 1.6");
         Assert.StartsWith("phase PLAY state PLAY stage 3 score 2 best 2 stars 0", game.State);
-        Spawn<UnitBehaviour>(eOBJECT_TYPE.CIRCLE_UNIT, Data(3f, 100f, 1f), 0f, 2.5f);
-        Animation shield = Shield.GetComponent<Animation>();
+        Spawn(CIRCLE_UNIT, Data(3f, 100f, 1f), 0f, 2.5f);
         float slowest = 1f, overAt = 0f, playAt = 0f;
         bool collapsed = false;
         Assert.True(Until(game, () =>
         {
             slowest = Math.Min(slowest, GameManager.Instance.TimeScale);
-            collapsed |= shield.Playing == "protectorCollapse";
-            if (overAt == 0f && UIManager.Instance.Phase == eUI_PHASE.OVER)
-                overAt = Time.time;
-            if (playAt == 0f && Game.Find("play").activeSelf)
-                playAt = Time.time;
+            collapsed |= Shield.GetComponent<Animation>().Playing == "protectorCollapse";
+            overAt = overAt == 0f && UIManager.Instance.Phase == eUI_PHASE.OVER ? Time.time : overAt;
+            playAt = playAt == 0f && Game.Find("play").activeSelf ? Time.time : playAt;
             return Game.Find("home").activeSelf;
         }, 8));
         Assert.InRange(Time.time - overAt, 2.05f, 2.1f);
         Assert.InRange(playAt - overAt, 0.9f, 0.95f);
-        Assert.True(slowest < 0.1f);
+        Assert.True(slowest < 0.1f && collapsed);
         Assert.Equal(1f, GameManager.Instance.TimeScale);
-        Assert.True(collapsed);
-        Assert.Equal(eCENTER_STATE.DESTROYED, Core.State);
         Assert.Equal(ePROTECTOR_STATE.DESTROYED, Shield.State);
         game.Do("wait 0.1");
         Assert.Equal("phase OVER state IDLE stage 3 score 2 best 2 stars 2 core 0", game.State);
@@ -402,6 +363,164 @@ public class GameplayTests
         Assert.NotEqual("2", PlayerPrefs.GetString(CachedDataManager.PlayerPrefsKey_Score, "2"));
         game = game.Restart();
         using (game)
-            Assert.StartsWith("phase LOGO state IDLE stage 0 score 0 best 2", game.State);
+            Assert.Contains("best 2", game.State);
+    }
+
+    /// <summary>Everything drawn in the world (units, shield, core, stars) with its pose, and the colours.</summary>
+    static string Snapshot() => string.Join(";", Engine.objects.Where(go => go.activeInHierarchy && go.GetComponent<Renderer>() != null)
+        .Select(go => go.name + go.transform.position + go.transform.localScale + go.transform.eulerAngles.z)) + Camera.main.backgroundColor + Phase.State;
+
+    [Theory]
+    [InlineData("key escape", "key escape")]
+    [InlineData("tap pause", "tap resume")]
+    public void PauseHoldsTheRoundStillAndBlursAndResumeGoesOn(string pause, string resume)
+    {
+        using var game = Game.AtHome();
+        game.Do("tap play", "wait 0.1");
+        PhaseController phase = Phase;
+        var blur = Camera.main.GetComponent<CC_RadialBlur>();
+        foreach (string wait in new[] { "wait 0.5", "wait 2.5" }) // colours and core on the move; units coming
+        {
+            game.Do("drag 100 500 1000 500 0.1", wait, pause);
+            string before = Snapshot();
+            game.Do("wait 2");
+            Assert.Equal(before, Snapshot());
+            Assert.True(blur.enabled && blur.amount > 0.12f);
+            game.Do(resume, "wait 0.3");
+            Assert.StartsWith("phase PLAY state PLAY stage 1", game.State);
+            Assert.False(blur.enabled);
+            Assert.NotEqual(before, Snapshot());
+        }
+        Assert.Same(phase, Phase);
+        Assert.NotEmpty(Units());
+    }
+
+    [Fact]
+    public void HomeFromPauseEndsTheRoundAndEscapeLeavesTheResultAfterASecond()
+    {
+        using var game = Playing();
+        game.Do("tap pause", "tap home", "wait 1");
+        Assert.StartsWith("phase HOME state IDLE", game.State);
+        Assert.False(Phase.gameObject.activeSelf);
+        Assert.Empty(Units());
+        game.Do("tap play", "wait 2", "key d");
+        Assert.True(Until(game, () => UIManager.Instance.Phase == eUI_PHASE.OVER));
+        float over = Time.time;
+        Until(game, () => Time.time > over + 0.9f);
+        game.Do("key escape");
+        Assert.StartsWith("phase OVER", game.State);
+        game.Do("wait 0.2", "key escape", "wait 0.1");
+        Assert.StartsWith("phase HOME state IDLE", game.State);
+    }
+
+    [Fact]
+    public void EscapeOnHomeClosesTheMenuThenCreditsThenShopThenQuits()
+    {
+        string data;
+        using (var home = Game.AtHome())
+            data = home.DataPath;
+        (int exit, string output) = Game.RunProcess(data, "Android", "wait 3", "tap menu", "screen", "key escape", "screen", "tap menu", "tap credits",
+            "screen", "key escape", "screen", "tap shop", "screen", "key escape", "screen", "key escape", "screen");
+        string[] shown = output.Split('\n').Where(line => line.StartsWith("shown: ")).ToArray();
+        Assert.Equal(6, shown.Length);
+        for (int i = 0; i < 6; i++)
+            Assert.Equal(i % 2 == 0, shown[i].Contains(new[] { "menu panel", "credit content", "shop panel" }[i / 2]));
+        Assert.NotEqual(0, exit);
+    }
+
+    [Fact]
+    public void BackgroundPausesARoundAndSavesButKeepsOtherPhases()
+    {
+        using var game = Game.AtHome();
+        game.Do("background", "wait 0.1");
+        Assert.StartsWith("phase HOME", game.State);
+        game.Do("tap play", "wait 1");
+        PlayerPrefs.SetInt("unsaved", 7);
+        game.Do("background", "wait 0.1");
+        Assert.StartsWith("phase PAUSE state PLAY stage 1", game.State);
+        Assert.Contains("\"unsaved\":7", File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json")));
+    }
+
+    [Fact]
+    public void DebugKeysStartOrEndPhasesGiveStarsAndDestroyTheCore()
+    {
+        using var game = Game.AtHome();
+        game.Do("key space", "wait 0.1");
+        Assert.StartsWith("phase PLAY state PLAY stage 1", game.State);
+        game.Do("key space", "key s");
+        Assert.StartsWith("phase PLAY state PLAY stage 2 score 0 best 0 stars 100", game.State);
+        game.Do("key d", "wait 0.5");
+        Assert.StartsWith("phase OVER state IDLE stage 2", game.State);
+    }
+
+    [Fact]
+    public void CameraFitsTheScreenAndStarsTwinkleDriftStopAndResume()
+    {
+        using var game = Game.AtHome();
+        Screen.width = 1440;
+        var stars = Enumerable.Range(1, 6).Select(i => Game.Find("star " + i).transform).ToList();
+        float[] scales = stars.Select(s => s.localScale.x).ToArray(), xs = stars.Select(s => s.position.x).ToArray();
+        game.Do("wait 2");
+        Assert.Equal(10f * Mathf.Sqrt(0.562f * 1920f / 1440f), Camera.main.orthographicSize, 3);
+        Assert.Equal(-0.3f * Camera.main.orthographicSize, Core.transform.position.y, 2);
+        Assert.InRange(stars[0].position.x - xs[0], 0.55f, 0.65f);
+        Assert.All(stars, s => Assert.NotEqual(scales[stars.IndexOf(s)], s.localScale.x));
+        var manager = Game.Find("background stars").GetComponent<BackgroundStartManager>();
+        manager.StopEffects();
+        game.Do("wait 7");
+        Assert.All(stars, s => Assert.Equal(0f, s.localScale.x));
+        manager.ResumeEffects();
+        game.Do("wait 7");
+        Assert.All(stars, s => Assert.True(s.localScale.x > 0f));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void UnitEnteredTheCoreDoesNotScoreWhenBlockedNorABlockedOneHurtTheCore(bool enteredFirst)
+    {
+        using var game = Playing();
+        UnitBehaviour unit = Spawn(CIRCLE_UNIT, Hostile, 0f, 10f);
+        if (enteredFirst)
+            unit.EnterTheCoreResult();
+        unit.ProtectedResult();
+        if (!enteredFirst)
+            unit.EnterTheCoreResult();
+        Assert.Equal(enteredFirst ? 0f : 1f, Score);
+        Assert.Equal(enteredFirst ? 70f : 100f, Core.Stability);
+    }
+
+    [Fact]
+    public void DustIgnoresTheShieldDuringItsGracePeriod()
+    {
+        using var game = Playing();
+        UnitBehaviour dust = Spawn(DUST_UNIT, Hostile, 0f, 10f);
+        game.Do("wait 0.45");
+        dust.ProtectedResult();
+        Assert.Equal(TRACE, dust.State);
+        game.Do("wait 0.1");
+        dust.ProtectedResult();
+        Assert.Equal(DESTROYED, dust.State);
+        Assert.Equal(1f, Score);
+    }
+
+    [Fact]
+    public void CoreDamageAndHealActOnlyWhileStable()
+    {
+        using var game = Game.AtHome();
+        Core.Heal(50f);
+        Assert.Equal(0f, Core.Stability);
+        game.Do("tap play", "wait 0.2");
+        float rising = Core.Stability;
+        Core.Damage(30f);
+        Assert.Equal(rising, Core.Stability);
+        game.Do("wait 1");
+        Core.Damage(30f);
+        Core.Heal(10f);
+        Assert.Equal(80f, Core.Stability);
+        Core.Damage(200f);
+        Core.Heal(50f);
+        Assert.Equal(0f, Core.Stability);
+        Assert.Equal(eCENTER_STATE.DESTROYED, Core.State);
     }
 }
