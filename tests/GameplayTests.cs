@@ -395,7 +395,6 @@ public class GameplayTests
             Assert.Equal(i % 2 == 0, shown[i].Contains(new[] { "menu panel", "credit content", "shop panel" }[i / 2]));
     }
 
-
     [Fact]
     public void DebugKeysStartOrEndPhasesGiveStarsAndDestroyTheCore()
     {
