@@ -241,9 +241,9 @@ public class GameplayTests
         List<UnitBehaviour> dust = Units("dust");
         Assert.Equal(4, dust.Count);
         Assert.All(dust, d => Assert.Same(square.SquareData.DustData, d.UnitData));
-        float reach = Vector3.Distance(square.transform.position, Core.transform.position);
+        float reach = (square.transform.position - Core.transform.position).magnitude;
         game.Do("wait 0.3");
-        Assert.All(dust, d => Assert.True(Vector3.Distance(d.transform.position, Core.transform.position) > reach + 0.3f));
+        Assert.All(dust, d => Assert.True((d.transform.position - Core.transform.position).magnitude > reach + 0.3f));
     }
 
     [Theory]

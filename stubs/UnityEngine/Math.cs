@@ -68,8 +68,6 @@ namespace UnityEngine
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp(t, 0f, 1f);
