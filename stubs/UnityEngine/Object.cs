@@ -209,7 +209,7 @@ namespace UnityEngine
         /// <summary>Starts the named coroutine method, so that StopCoroutine can stop it by name.</summary>
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var routine = (IEnumerator)Engine.Call(this, methodName, value);
+            var routine = (IEnumerator)Engine.Send(this, methodName, value);
             return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
         }
 
