@@ -181,7 +181,7 @@ internal sealed class Session
         Engine.Frame();
     }
 
-    /// <summary>Prints the game's state, then the active UI objects in scene order with their texts.</summary>
+    /// <summary>Prints the game's state, then the active UI objects in scene order with their texts and toggle states.</summary>
     void Screen()
     {
         GameManager game = GameManager.Instance;
@@ -191,7 +191,8 @@ internal sealed class Session
             " core " + Mathf.Round(game.Center.Stability));
         var shown = new[] { scene.PlayButton }.Concat(Engine.Subtree(scene.Canvas.gameObject).Skip(1))
             .Where(go => go.activeInHierarchy)
-            .Select(go => go.GetComponent<Text>() is Text text ? go.name + " \"" + text.text.TrimEnd('\n').Replace("\n", "\\n") + "\"" : go.name);
+            .Select(go => go.GetComponent<Text>() is Text text ? go.name + " \"" + text.text.TrimEnd('\n').Replace("\n", "\\n") + "\""
+                : go.GetComponent<Toggle>() is Toggle toggle ? go.name + (toggle.isOn ? " on" : " off") : go.name);
         Console.WriteLine("shown: " + string.Join(", ", shown));
     }
 }

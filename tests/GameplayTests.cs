@@ -303,6 +303,7 @@ public class GameplayTests
     public void CoreAtZeroStabilityEndsTheRoundThroughTimeLagCollapseAndTheResultScreen()
     {
         var game = Playing();
+        float size = Camera.main.orthographicSize;
         Block(80f, 100f);
         game.Do("wait 1", "key space", "key space", "wait 1.6");
         Spawn(CIRCLE_UNIT, Data(3f, 100f, 1f), 0f, 2.5f);
@@ -322,6 +323,7 @@ public class GameplayTests
         Assert.Equal(1f, GameManager.Instance.TimeScale);
         game.Do("wait 0.1");
         Assert.Equal("phase OVER state IDLE stage 3 score 2 best 2 stars 2 core 0", game.State);
+        Assert.Equal(size, Camera.main.orthographicSize);
         foreach (string shown in new[] { "play", "best score \"2\"", "home", "achievements", "leaderboard", "share", "reward amount \"2\"" })
             Assert.Contains(shown + ",", game.Shown);
         Assert.NotEqual("2", PlayerPrefs.GetString(CachedDataManager.PlayerPrefsKey_Score, "2"));
@@ -414,7 +416,11 @@ public class GameplayTests
         Screen.width = 1440;
         var stars = Enumerable.Range(1, 6).Select(i => Game.Find("star " + i).transform).ToList();
         float x = stars[0].position.x;
-        game.Do("wait 2");
+        for (int i = 0; i < 20; i++) // no star grows past the effect's largest size
+        {
+            game.Do("wait 0.1");
+            Assert.All(stars, s => Assert.InRange(s.localScale.x, 0f, 0.5f));
+        }
         Assert.Equal(10f * Mathf.Sqrt(0.562f * 1920f / 1440f), Camera.main.orthographicSize, 3);
         Assert.Equal(-0.3f * Camera.main.orthographicSize, Core.transform.position.y, 2);
         Assert.InRange(stars[0].position.x - x, 0.55f, 0.65f);

@@ -56,7 +56,7 @@ public class LaunchTests
         Assert.Equal(2, lines.Length);
         Assert.Equal("phase HOME state IDLE stage 0 score 0 best 0 stars 0 core 0", lines[0].Trim());
         Assert.StartsWith("shown: play, title, title image, title text \"COSMOS\", currency \"0\"", lines[1]);
-        Assert.Contains("menu panel, battery, music, sound, record, credits button", lines[1]);
+        Assert.Contains("menu panel, battery off, music on, sound on, record off, credits button", lines[1]);
     }
 
     [Fact]

@@ -180,7 +180,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void GameOverReachesGameCenterOnIOS()
+    public void GameOverReachesGameCenterAndItsScreensOnIOS()
     {
         using var game = Game.AtHome(IOS);
         string printed = PlayRound(game, 99, "key space", "wait 2");
@@ -190,6 +190,7 @@ public class ServicesTests
         Assert.DoesNotContain("achiv_score_reach", printed);
         Assert.Equal(100f / 365, GameCenterManager.GetAchievementProgress(GameIds.ID_GameCenter.IncPlayDays[0]), 4);
         Assert.Contains("gamecenter: achievement dalrovio.whitedwarf.score_same_001 at 100%", PlayRound(game, 99));
+        Assert.Equal("gamecenter: achievements shown\ngamecenter: leaderboard shown", game.Do("tap achievements", "tap leaderboard").Trim());
     }
 
     [Fact]

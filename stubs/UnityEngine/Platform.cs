@@ -193,10 +193,10 @@ namespace UnityEngine
     {
         static ISocialPlatform active;
 
-        /// <summary>Until a platform is made active, a local one whose user is not signed in.</summary>
+        /// <summary>Until a platform is made active, Game Center on an iPhone, else a local one; neither signs a user in.</summary>
         public static ISocialPlatform Active
         {
-            get { return active ??= new LocalPlatform(); }
+            get { return active ??= Application.platform == RuntimePlatform.IPhonePlayer ? new GameCenterPlatform() : new LocalPlatform(); }
             set { active = value; }
         }
 
@@ -212,7 +212,7 @@ namespace UnityEngine
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
 
         /// <summary>The engine's own platform: no service behind it, so nothing signs in or is reported.</summary>
-        sealed class LocalPlatform : ISocialPlatform, ILocalUser
+        class LocalPlatform : ISocialPlatform, ILocalUser
         {
             public ILocalUser localUser => this;
             public bool authenticated => false;
@@ -235,9 +235,17 @@ namespace UnityEngine
                 callback?.Invoke(false);
             }
 
-            public void ShowAchievementsUI() => Console.WriteLine("social: achievements of the local user: none");
+            public virtual void ShowAchievementsUI() => Console.WriteLine("social: achievements of the local user: none");
 
-            public void ShowLeaderboardUI() => Console.WriteLine("social: leaderboard of the local user: none");
+            public virtual void ShowLeaderboardUI() => Console.WriteLine("social: leaderboard of the local user: none");
+        }
+
+        /// <summary>The engine's Game Center platform on an iPhone: its screens are the device's, so showing one is printed.</summary>
+        sealed class GameCenterPlatform : LocalPlatform
+        {
+            public override void ShowAchievementsUI() => Console.WriteLine("gamecenter: achievements shown");
+
+            public override void ShowLeaderboardUI() => Console.WriteLine("gamecenter: leaderboard shown");
         }
     }
 
