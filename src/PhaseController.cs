@@ -1,6 +1,5 @@
 using UnityEngine;
 
-
 /// <summary>
 /// Runs one gameplay phase: waits breakTime seconds, then runs until the score, time or tutorial
 /// target is reached, then deactivates itself.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-
 /// <summary>
 /// Two shield halves that spread apart with the rotator's speed while the core is stable and fold
 /// back to the centre when it is destroyed or reset.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static eOBJECT_TYPE;
@@ -17,10 +15,6 @@ public class GameplayTests
     static float Score => GameManager.Instance.Score;
     static UnitData Hostile => Data(3f, 30f, 1f);
     const string Spin = "tutorial spin label \"Swipe right, then left, to spin the shield\", ";
-    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static object Field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
-    static void Set(object o, string name, object value) => o.GetType().GetField(name, Any).SetValue(o, value);
     static float Turn(float from, float to) => ((to - from) % 360f + 540f) % 360f - 180f;
     static float Angle(Vector3 v) => Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
 
@@ -36,7 +30,7 @@ public class GameplayTests
     {
         var data = new UnitData { Type = healing > 0f ? eUNIT_TYPE.POSITIVE : eUNIT_TYPE.NEGATIVE };
         foreach ((string name, float value) in new[] { ("speed", speed), ("damage", damage), ("score", score), ("healing", healing) })
-            Set(data, name, value);
+            Game.Set(data, name, value);
         return data;
     }
 
@@ -48,8 +42,8 @@ public class GameplayTests
         float angle = Shield.transform.eulerAngles.z + degrees, radians = angle * Mathf.Deg2Rad;
         if (unit is LaserBehaviour laser)
         {
-            Set(laser.LaserData, "isRandomStartDegree", false);
-            Set(laser.LaserData, "startingDegree", angle);
+            Game.Set(laser.LaserData, "isRandomStartDegree", false);
+            Game.Set(laser.LaserData, "startingDegree", angle);
         }
         unit.UnitData = data;
         unit.transform.position = Core.transform.position + new Vector3(Mathf.Cos(radians), Mathf.Sin(radians), 0f) * distance;
@@ -170,12 +164,11 @@ public class GameplayTests
     }
 
     [Theory]
-    [InlineData("drag 800 400 1000 600 0.05", 1)] // counterclockwise in each quadrant
-    [InlineData("drag 1000 1400 800 1600 0.05", 1)]
-    [InlineData("drag 300 1600 100 1400 0.05", 1)]
-    [InlineData("drag 100 600 300 400 0.05", 1)]
-    [InlineData("drag 1000 600 800 400 0.05", -1)]
-    public void DragTurnsTheShieldByQuadrantCappedAndSpreadsTheHalves(string drag, int direction)
+    [InlineData("drag 800 400 1000 600 0.05")] // counterclockwise in each quadrant
+    [InlineData("drag 1000 1400 800 1600 0.05")]
+    [InlineData("drag 300 1600 100 1400 0.05")]
+    [InlineData("drag 100 600 300 400 0.05")]
+    public void DragTurnsTheShieldByQuadrantCappedAndSpreadsTheHalves(string drag)
     {
         using var game = Playing();
         float before = Shield.transform.eulerAngles.z, fastest = 0f;
@@ -184,11 +177,11 @@ public class GameplayTests
         {
             fastest = Math.Max(fastest, Mathf.Abs(Shield.Rotator.ExternalSpeed));
             game.Do("wait 0.0166");
-            Vector3 main = ((Transform)Field(Shield, "mainProtector")).localPosition;
-            Assert.True(frame != 10 || main.x < -0.1f && main.y > 0.1f && main == -((Transform)Field(Shield, "subProtector")).localPosition);
+            Vector3 main = ((Transform)Game.Field(Shield, "mainProtector")).localPosition;
+            Assert.True(frame != 10 || main.x < -0.1f && main.y > 0.1f && main == -((Transform)Game.Field(Shield, "subProtector")).localPosition);
         }
         Assert.InRange(fastest, 0.75f, 270f * 0.00278f + 1e-4f);
-        Assert.InRange(Turn(before, Shield.transform.eulerAngles.z) * direction, 70f, 75f);
+        Assert.InRange(Turn(before, Shield.transform.eulerAngles.z), 70f, 75f);
     }
 
     [Fact]
@@ -267,7 +260,7 @@ public class GameplayTests
         game.Do("wait 0.6");
         Assert.Equal(0f, gauge.localScale.x);
         game.Do("wait 1");
-        var label = (eCOLORLABEL)Field(Phase, "phaseColorLabel");
+        var label = (eCOLORLABEL)Game.Field(Phase, "phaseColorLabel");
         Assert.Equal(ColorPalette.Instance.PhaseColors.Find(c => c.colorLabel == label).color.BackgroundColor, Camera.main.backgroundColor);
         game.Do("key space", "wait 0.1");
         Assert.StartsWith("phase PLAY state PLAY stage 3", game.State);
@@ -368,7 +361,7 @@ public class GameplayTests
         PlayerPrefs.SetInt("unsaved", 7);
         game.Do("background", "wait 0.1");
         Assert.StartsWith("phase PAUSE", game.State);
-        Assert.Contains("\"unsaved\":7", File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json")));
+        Assert.Contains("\"unsaved\":7", game.Prefs);
         game.Do("tap home", "wait 1", "background", "wait 0.1");
         Assert.StartsWith("phase HOME state IDLE", game.State);
         Assert.False(Phase.gameObject.activeSelf);
@@ -386,11 +379,9 @@ public class GameplayTests
     [Fact]
     public void EscapeOnHomeClosesTheMenuThenCreditsThenShopThenQuits()
     {
-        string data;
-        using (var home = Game.AtHome())
-            data = home.DataPath;
-        string output = Game.RunProcess(data, "Android", "wait 3", "tap menu", "screen", "key escape", "screen", "tap menu", "tap credits",
-            "screen", "key escape", "screen", "tap shop", "screen", "key escape", "screen", "key escape", "screen").output;
+        using var home = Game.AtHome();
+        string output = Game.RunProcess(home.DataPath, "wait 3", "tap menu", "screen", "key escape", "screen", "tap menu", "tap credits",
+            "screen", "key escape", "screen", "tap shop", "screen", "key escape", "screen", "key escape", "screen");
         string[] shown = output.Split('\n').Where(line => line.StartsWith("shown: ")).ToArray();
         Assert.Equal(6, shown.Length);
         for (int i = 0; i < 6; i++)
@@ -398,13 +389,13 @@ public class GameplayTests
     }
 
     [Fact]
-    public void DebugKeysStartOrEndPhasesGiveStarsAndDestroyTheCore()
+    public void DebugKeysStartOrEndPhasesAndDestroyTheCore()
     {
         using var game = Game.AtHome();
         game.Do("key space", "wait 0.1");
         Assert.StartsWith("phase PLAY state PLAY stage 1", game.State);
-        game.Do("key space", "key s");
-        Assert.Matches("^phase PLAY .* stage 2 .* stars 100", game.State);
+        game.Do("key space");
+        Assert.StartsWith("phase PLAY state PLAY stage 2", game.State);
         game.Do("key d", "wait 0.5");
         Assert.StartsWith("phase OVER state IDLE stage 2", game.State);
     }

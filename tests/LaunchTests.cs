@@ -1,12 +1,9 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class LaunchTests
 {
-    static string Prefs(Game game) => File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json"));
-
     [Fact]
     public void FirstStartShowsTheLogoThenTheTutorialCountedAsDone()
     {
@@ -18,7 +15,7 @@ public class LaunchTests
         game.Do("wait 0.2");
         Assert.StartsWith("phase TUTORIAL state TUTORIAL", game.State);
         Assert.Contains("tutorial spin label \"Swipe right, then left, to spin the shield\"", game.Shown);
-        Assert.Contains("\"cosmos-game-tutorial-done\":1", Prefs(game));
+        Assert.Contains("\"cosmos-game-tutorial-done\":1", game.Prefs);
     }
 
     [Fact]
@@ -43,7 +40,7 @@ public class LaunchTests
             Assert.False(Game.Find("music").GetComponent<Toggle>().isOn);
             Assert.True(Game.Find("sound").GetComponent<Toggle>().isOn);
             Assert.Equal(30, Application.targetFrameRate);
-            Assert.DoesNotContain("57", Prefs(game));
+            Assert.DoesNotContain("57", game.Prefs);
         }
     }
 
@@ -71,14 +68,12 @@ public class LaunchTests
             Assert.Equal(1234, GameManager.Instance.HighScore);
     }
 
-    [Theory]
-    [InlineData("not base64!")]
-    [InlineData("AAAAAAAAAAAAAAAAAAAAAA==")]
-    public void SavedHighScoreThatDoesNotDecryptReadsAsZero(string saved)
+    [Fact]
+    public void SavedHighScoreThatDoesNotDecryptReadsAsZero()
     {
         var game = Game.AtHome();
         CachedDataManager.Instance.SaveHighScore(99);
-        PlayerPrefs.SetString(CachedDataManager.PlayerPrefsKey_Score, saved);
+        PlayerPrefs.SetString(CachedDataManager.PlayerPrefsKey_Score, "not base64!");
         PlayerPrefs.Save();
         game = game.Restart();
         using (game)

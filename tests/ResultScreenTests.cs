@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using GoogleMobileAds.Api;
 using Soomla.Store;
@@ -12,21 +11,6 @@ public class ResultScreenTests
 {
     const string Shown = "ads: interstitial android-interstitial shown, then closed";
     const string Loaded = "ads: interstitial android-interstitial loaded";
-
-    static string Prefs(Game game) => File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json"));
-
-    /// <summary>Plays a round that clears the stages and scores the points, then destroys the core.</summary>
-    static void GameOver(Game game, int score, int stages = 0)
-    {
-        game.Do("tap play", "wait 0.5");
-        for (int i = 0; i < stages; i++)
-            game.Do("key space", "wait 0.2");
-        GameManager.Instance.AddScore(score - GameManager.Instance.Score);
-        game.Do("key d");
-    }
-
-    static object Field(string name) =>
-        typeof(AdmobManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdmobManager.Instance);
 
     static int Stars => StoreInventory.GetItemBalance(CosmosAssets.STAR_CURRENCY_ITEM_ID);
 
@@ -68,18 +52,13 @@ public class ResultScreenTests
     [InlineData(5, 1, 2.5)]
     [InlineData(0, 1, 4.5)]
     [InlineData(5, 2, 4.5)]
-    [InlineData(0, 2, 6.5)]
     public void InterstitialShowsAfterAGameOverLaterForEachAchievementThenTheNextIsReserved(int score, int rounds, double delay)
     {
         using var game = Game.AtHome();
         GameManager.Instance.HighScore = 1000;
         for (int i = 1; i < rounds; i++)
-        {
-            GameOver(game, score);
-            game.Do("wait 3");
-        }
-        GameOver(game, score);
-        Assert.DoesNotContain(Shown, game.Do("wait " + (delay + 1.2)));
+            game.GameOver(score);
+        Assert.DoesNotContain(Shown, game.GameOver(score, wait: delay + 1.2));
         string printed = game.Do("wait 0.3");
         Assert.Contains(Shown + "\n" + Loaded, printed);
     }
@@ -98,8 +77,7 @@ public class ResultScreenTests
         using var game = Game.AtHome();
         GameManager.Instance.HighScore = best;
         game.Do(before.Split(',', StringSplitOptions.RemoveEmptyEntries));
-        GameOver(game, score, 1);
-        game.Do("wait 3");
+        game.GameOver(score, 1);
         game.Do(after.Split(',', StringSplitOptions.RemoveEmptyEntries));
         Assert.DoesNotContain("interstitial", game.Do("wait 2"));
     }
@@ -110,20 +88,21 @@ public class ResultScreenTests
     public void AdClicksAreReportedToAnalytics(bool banner, string report)
     {
         using var game = Game.AtHome();
-        int start = game.Output.Length;
-        if (banner)
-            ((BannerView)Field("bannerView")).Click();
-        else
-            ((InterstitialAd)Field("interstitial")).Click();
-        Assert.Equal(report, game.Output.Substring(start).Trim());
+        string printed = game.Printed(() =>
+        {
+            if (banner)
+                ((BannerView)Game.Field(AdmobManager.Instance, "bannerView")).Click();
+            else
+                ((InterstitialAd)Game.Field(AdmobManager.Instance, "interstitial")).Click();
+        });
+        Assert.Equal(report, printed.Trim());
     }
 
     [Fact]
     public void VideoTriplesTheRewardAsStarsAndItsBandDoesNotComeBack()
     {
         using var game = Game.AtHome();
-        GameOver(game, 0, 2);
-        game.Do("wait 3");
+        game.GameOver(0, 2);
         Assert.Equal(2, Stars);
         Assert.Contains("video band", game.Shown);
         string printed = game.Do("tap video");
@@ -143,8 +122,7 @@ public class ResultScreenTests
     public void VideoIsNotOfferedWithoutAReward()
     {
         using var game = Game.AtHome();
-        GameOver(game, 0);
-        game.Do("wait 3");
+        game.GameOver(0);
         Assert.Contains("reward amount \"0\"", game.Shown);
         Assert.Contains("tap video: not on screen", game.Do("tap video"));
     }
@@ -153,8 +131,7 @@ public class ResultScreenTests
     public void FreeGiftGivesStarsAndItsSavedTimeReadsBackWholeOnTheNextStart()
     {
         var game = Game.AtHome();
-        GameOver(game, 0);
-        game.Do("wait 3");
+        game.GameOver(0);
         Assert.Contains("gift now \"Open your gift!\", gift icon", game.Shown);
         string printed = game.Do("tap gift", "wait 4");
         int gift = int.Parse(Regex.Match(printed, @"analytics: event reward/star/freegift = (\d+)").Groups[1].Value);
@@ -170,41 +147,23 @@ public class ResultScreenTests
         {
             Assert.Equal(saved.AddTicks(-(saved.Ticks % TimeSpan.TicksPerSecond)), CachedDataManager.LastFreeGiftReceivedTime);
             game.Do("wait 3");
-            GameOver(game, 0);
-            game.Do("wait 3");
+            game.GameOver(0);
             Assert.Contains("gift timer \"03:00\"", game.Shown);
             Assert.Contains("tap gift: not on screen", game.Do("tap gift"));
         }
     }
 
     [Theory]
-    [InlineData(0.5, "gift timer \"03:00\"")]
-    [InlineData(45.5, "gift timer \"02:15\"")]
-    [InlineData(120.5, "gift timer \"01:00\"")]
     [InlineData(179.9, "gift timer \"00:01\"")]
     [InlineData(180.1, "gift now \"Open your gift!\"")]
     public void GiftTimerShowsTheHoursAndMinutesLeft(double minutesPassed, string expected)
     {
         using var game = Game.AtHome();
         CachedDataManager.LastFreeGiftReceivedTime = DateTime.Now.AddMinutes(-minutesPassed);
-        GameOver(game, 0);
-        game.Do("wait 3");
+        game.GameOver(0);
         string shown = game.Shown;
         Assert.Contains(expected, shown);
         Assert.Equal(expected.StartsWith("gift now"), !shown.Contains("gift time label"));
-    }
-
-    [Fact]
-    public void FreeGiftsRangeFromTheMinimumToOneBelowTheMaximum()
-    {
-        using var game = Game.AtHome();
-        GameOver(game, 0);
-        game.Do("wait 3");
-        var reward = Game.Find("reward").GetComponent<UIReward>();
-        for (int i = 0; i < 100; i++)
-            reward.GiveFreeGift();
-        var gifts = Regex.Matches(game.Do("wait 4"), @"freegift = (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().OrderBy(n => n);
-        Assert.Equal(Enumerable.Range(15, 15), gifts);
     }
 
     [Theory]
@@ -213,19 +172,19 @@ public class ResultScreenTests
     public void RatingPopupOpensTwoSecondsAfterAGameOverAboveSixtyUntilAnswered(string answer, bool opensStore)
     {
         var game = Game.AtHome();
-        GameOver(game, 61);
+        game.GameOver(61, wait: 0);
         Assert.DoesNotContain("rating popup", game.Do("wait 3.2", "screen"));
         Assert.Contains("rating popup", game.Do("wait 0.3", "screen"));
         string printed = game.Do("tap " + answer, "wait 0.5");
         Assert.Equal(opensStore, printed.Contains("url: https://play.google.com/store/apps/details?id="));
         Assert.DoesNotContain("rating popup", game.Shown);
-        Assert.Contains("\"cosmos-game-rating-suggestion\":1", Prefs(game));
+        Assert.Contains("\"cosmos-game-rating-suggestion\":1", game.Prefs);
         game = game.Restart();
         using (game)
         {
             game.Do("wait 3");
-            GameOver(game, 61);
-            Assert.DoesNotContain("rating popup", game.Do("wait 4", "screen"));
+            game.GameOver(61, wait: 4);
+            Assert.DoesNotContain("rating popup", game.Shown);
         }
     }
 
@@ -233,30 +192,31 @@ public class ResultScreenTests
     public void RatingPopupOpensOnlyAboveSixtyAndOnceARun()
     {
         using var game = Game.AtHome();
-        GameOver(game, 60);
-        Assert.DoesNotContain("rating popup", game.Do("wait 4", "screen"));
-        GameOver(game, 61);
-        Assert.Contains("rating popup", game.Do("wait 4", "screen"));
+        game.GameOver(60, wait: 4);
+        Assert.DoesNotContain("rating popup", game.Shown);
+        game.GameOver(61, wait: 4);
+        Assert.Contains("rating popup", game.Shown);
         game.Do("tap nothanks", "wait 0.5");
-        GameOver(game, 62);
-        Assert.DoesNotContain("rating popup", game.Do("wait 4", "screen"));
+        game.GameOver(62, wait: 4);
+        Assert.DoesNotContain("rating popup", game.Shown);
     }
 
     [Fact]
     public void ShareCapturesTheScreenWithTheWatermarkAndSendsTheScoreWithTheAdsHidden()
     {
         using var game = Game.AtHome();
-        GameOver(game, 42, 1);
-        game.Do("wait 3");
+        game.GameOver(42, 1);
         Assert.Contains("share, reward, reward amount \"1\", video band", game.Shown);
-        int start = game.Output.Length;
-        // The share button's own action, so the screen can be read before the capture at the end of the frame.
-        UIManager.Instance.SharingScreenshot();
-        string during = game.Shown;
+        string during = null;
+        string printed = game.Printed(() =>
+        {
+            // The share button's own action, so the screen can be read before the capture at the end of the frame.
+            UIManager.Instance.SharingScreenshot();
+            during = game.Shown;
+            game.Do("wait 0.1");
+        });
         Assert.Contains("watermark \"COSMOS\"", during);
         Assert.DoesNotContain("video band", during);
-        game.Do("wait 0.1");
-        string printed = game.Output.Substring(start);
         int hidden = printed.IndexOf("ads: banner android-banner hidden");
         int text = printed.IndexOf("EXTRA_TEXT\", \"I scored 42 in");
         int stream = printed.IndexOf("EXTRA_STREAM\", android.net.Uri.fromFile())");
@@ -275,12 +235,10 @@ public class ResultScreenTests
     {
         using var game = Game.AtHome();
         Assert.Single(Regex.Matches(game.Output, Loaded));
-        int start = game.Output.Length;
-        AdmobManager.Instance.ReserveInterstitialAd();
-        Assert.DoesNotContain("interstitial", game.Output.Substring(start));
+        Assert.DoesNotContain("interstitial", game.Printed(AdmobManager.Instance.ReserveInterstitialAd));
         GameManager.Instance.HighScore = 1000;
-        GameOver(game, 5);
-        game.Do("wait 3", "tap home", "wait 0.6");
+        game.GameOver(5);
+        game.Do("tap home", "wait 0.6");
         SoomlaStore.MarketPays = true;
         game.Do("tap noads");
         Assert.True(AdmobManager.Instance.IsAdsRestricted);

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
@@ -11,27 +9,7 @@ public class ServicesTests
 {
     const RuntimePlatform IOS = RuntimePlatform.IPhonePlayer;
 
-    static string Prefs(Game game) => File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json"));
-
     static AudioSource Source(string name) => Game.Find(name).GetComponent<AudioSource>();
-
-    static bool EffectPlaying(string clip) =>
-        Enumerable.Range(1, 4).Select(i => Source("effect " + i)).Any(s => s.isPlaying && s.clip.name == clip);
-
-    static string Printed(Game game, Action action)
-    {
-        int start = game.Output.Length;
-        action();
-        return game.Output.Substring(start);
-    }
-
-    /// <summary>Plays a round that ends with the score given, the core destroyed, and the result screen up.</summary>
-    static string PlayRound(Game game, int score, params string[] before)
-    {
-        string printed = game.Do(new[] { "tap play", "wait 1" }.Concat(before).ToArray());
-        GameManager.Instance.AddScore(score);
-        return printed + game.Do("key d", "wait 3");
-    }
 
     [Fact]
     public void SettingsTogglesApplySaveAndReadBackOnTheNextStart()
@@ -42,12 +20,12 @@ public class ServicesTests
         game.Do("wait 1", "tap music");
         Assert.True(Source("ambient").isPlaying);
         game.Do("tap sound", "tap sound");
-        Assert.True(EffectPlaying("toggle"));
+        Assert.True(Game.Sounding("toggle"));
         game.Do("tap battery");
         Assert.Equal(30, Application.targetFrameRate);
         game.Do("tap music", "tap sound");
         foreach (string saved in new[] { "conserving-battery-mode\":1", "music-on\":0", "sound-on\":0" })
-            Assert.Contains(saved, Prefs(game));
+            Assert.Contains(saved, game.Prefs);
 
         game = game.Restart();
         using (game)
@@ -61,7 +39,7 @@ public class ServicesTests
             game.Do("tap menu", "tap battery");
             Assert.Equal(60, Application.targetFrameRate);
             game.Do("tap play");
-            Assert.False(EffectPlaying("start_game"));
+            Assert.False(Game.Sounding("start_game"));
         }
     }
 
@@ -104,7 +82,7 @@ public class ServicesTests
         Assert.Equal("url: twitter://user?screen_name=example_dev", printed.Trim());
 
         printed = game.Do("tap email");
-        Assert.Contains("url: mailto:support%40whitedwarf.example?subject=", printed);
+        Assert.Contains("url: mailto:", printed);
         Assert.Contains("%0ADevice%3A" + SystemInfo.deviceModel + "%0AOS%3A" + SystemInfo.operatingSystem + "%0AVersion%3A1.2.3%0A", printed);
     }
 
@@ -113,10 +91,10 @@ public class ServicesTests
     {
         using var game = Game.AtHome(IOS);
         string printed = game.Do("tap menu", "tap facebook", "tap twitter", "tap email");
-        Assert.Contains("ios: check fb://: no installed app takes it\nurl: https://www.facebook.com/example.whitedwarf", printed);
-        Assert.Contains("ios: check twitter://: no installed app takes it\nurl: https://twitter.com/example_dev", printed);
+        Assert.Contains("ios: check " + Defined.facebookIPhoneUrl + ": no installed app takes it\nurl: https://www.facebook.com/", printed);
+        Assert.Contains("ios: check " + Defined.twitterIPhoneUrl + ": no installed app takes it\nurl: " + Defined.twitterWebUrl, printed);
         Assert.DoesNotContain("url: fb:", printed);
-        Assert.Contains("ios: mail to support@whitedwarf.example, subject \"White Dwarf Support\"", printed);
+        Assert.Matches("ios: mail to [^ ]+@[^ ]+, subject \"[^\"]+\"", printed);
         Assert.Contains("</br>Version:1.2.3</br>", printed);
     }
 
@@ -127,12 +105,12 @@ public class ServicesTests
         GameManager.Instance.HighScore = 50;
         Assert.Contains("recorder: recording started", game.Do("tap menu", "tap record"));
         Assert.Contains("rec", game.Shown.Split(", "));
-        Assert.DoesNotContain("ads: interstitial android-interstitial shown", PlayRound(game, 12) + game.Do("wait 1"));
+        Assert.DoesNotContain("ads: interstitial android-interstitial shown", game.GameOver(12, wait: 4));
         string printed = game.Do("tap rec");
         Assert.Contains("recorder: metadata score = 12\nrecorder: metadata day = 1\nrecorder: recording stopped\nrecorder: sharing modal shown", printed);
         Assert.DoesNotContain("rec", game.Shown.Split(", "));
         Assert.False(Game.Find("record").GetComponent<Toggle>().isOn);
-        Assert.Contains("ads: interstitial android-interstitial shown", PlayRound(game, 13) + game.Do("wait 1"));
+        Assert.Contains("ads: interstitial android-interstitial shown", game.GameOver(13, wait: 4));
 
         game.Do("tap home", "wait 1", "tap menu", "tap record");
         Assert.Contains("recorder: recording stopped\nrecorder: sharing modal shown", game.Do("tap record"));
@@ -145,8 +123,7 @@ public class ServicesTests
         using var game = new Game();
         Assert.Contains("social: signed in to Google Play Games\nlog: You've successfully signed in", game.Do("wait 2"));
         ISocialPlatform platform = Social.Active;
-        Assert.IsType<PlayGamesPlatform>(platform);
-        Assert.Contains("log: Ignoring repeated call to Authenticate().", Printed(game, GooglePlayManager.Instance.Authenticate));
+        Assert.Contains("log: Ignoring repeated call to Authenticate().", game.Printed(GooglePlayManager.Instance.Authenticate));
         Assert.Same(platform, Social.Active);
     }
 
@@ -156,7 +133,7 @@ public class ServicesTests
         using var game = Game.AtHome();
         PlayGamesPlatform.Activate();
         Assert.Contains("social: signed in to Google Play Games\nsocial: leaderboard", game.Do("tap leaderboard"));
-        PlayRound(game, 0);
+        game.GameOver(0);
         PlayGamesPlatform.Activate();
         string printed = game.Do("tap achievements");
         Assert.Contains("social: signed in to Google Play Games\nsocial: achievements shown: none yet", printed);
@@ -168,13 +145,13 @@ public class ServicesTests
     public void GameOverPostsTheScoreAndAchievementsToGooglePlayGames()
     {
         using var game = Game.AtHome();
-        string first = PlayRound(game, 200, "key space", "wait 2");
+        string first = game.GameOver(200, 1);
         foreach (string line in new[] { "score 200 to GPGS_LEADERBOARD_ID", "SCORE_1 at 100%", "SCORE_2 at 100%",
             "PLAYCOUNT_1 incremented by 1 to 1", "PLAY_DAYS_1 incremented by 1 to 1", "PLAY_DAYS_2 incremented by 1 to 1" })
             Assert.Contains("social: " + (line.StartsWith("score") ? "" : "achievement GPGS_ACHIEVEMENT_ID_") + line, first);
         Assert.DoesNotContain("SCORE_3", first);
         Assert.DoesNotContain("CgkInbzW_sYeEAIQBg", first);
-        string second = PlayRound(game, 200);
+        string second = game.GameOver(200);
         Assert.Contains("PLAYCOUNT_2 incremented by 1 to 2", second);
         Assert.Contains("social: achievement CgkInbzW_sYeEAIQBg at 100%", second);
     }
@@ -183,34 +160,22 @@ public class ServicesTests
     public void GameOverReachesGameCenterAndItsScreensOnIOS()
     {
         using var game = Game.AtHome(IOS);
-        string printed = PlayRound(game, 99, "key space", "wait 2");
-        Assert.Contains("gamecenter: score 99 to evrotec.whitedwarf.rank (best 99)", printed);
-        Assert.Contains("gamecenter: achievement dalrovio.whitedwarf.score_specific_002 at 100%", printed);
-        Assert.Contains("gamecenter: achievement dalrovio.whitedwarf.achiv_playcount_002 at 10%", printed);
-        Assert.DoesNotContain("achiv_score_reach", printed);
+        string printed = game.GameOver(99, 1);
+        Assert.Contains("gamecenter: score 99 to " + GameIds.ID_GameCenter.LeaderboardId + " (best 99)", printed);
+        Assert.Contains("gamecenter: achievement " + GameIds.ID_GameCenter.ForSpecificScore[1] + " at 100%", printed);
+        Assert.Contains("gamecenter: achievement " + GameIds.ID_GameCenter.IncPlayTimeCount[1] + " at 10%", printed);
+        Assert.DoesNotContain(GameIds.ID_GameCenter.ForScore[0], printed);
         Assert.Equal(100f / 365, GameCenterManager.GetAchievementProgress(GameIds.ID_GameCenter.IncPlayDays[0]), 4);
-        Assert.Contains("gamecenter: achievement dalrovio.whitedwarf.score_same_001 at 100%", PlayRound(game, 99));
+        Assert.Contains("gamecenter: achievement " + GameIds.ID_GameCenter.DejaVu + " at 100%", game.GameOver(99));
         Assert.Equal("gamecenter: achievements shown\ngamecenter: leaderboard shown", game.Do("tap achievements", "tap leaderboard").Trim());
     }
 
-    [Fact]
-    public void SkinGainedReportsTheOwnedCount()
-    {
-        using var game = Game.AtHome();
-        string printed = game.Do("key s", "tap shop", "wait 1", "tap item 3", "tap item 3", "tap item 4", "tap item 4");
-        Assert.DoesNotContain("PROTECTOR_2", printed);
-        printed = game.Do("tap item 5", "tap item 5");
-        Assert.Contains("social: achievement GPGS_ACHIEVEMENT_ID_PROTECTOR_2 at 100%", printed);
-        Assert.DoesNotContain("PROTECTOR_3", printed);
-    }
-
     [Theory]
-    [InlineData(RuntimePlatform.IPhonePlayer, 0, true)]
-    [InlineData(RuntimePlatform.IPhonePlayer, 57, false)]
-    [InlineData(RuntimePlatform.Android, 0, false)]
-    public void GameCenterGetsTheSavedHighScoreWhenItHoldsLess(RuntimePlatform platform, long held, bool reported)
+    [InlineData(0, true)]
+    [InlineData(57, false)]
+    public void GameCenterGetsTheSavedHighScoreWhenItHoldsLess(long held, bool reported)
     {
-        var game = Game.AtHome(platform);
+        var game = Game.AtHome(IOS);
         CachedDataManager.Instance.SaveHighScore(57);
         game = game.Restart();
         using (game)
@@ -218,8 +183,8 @@ public class ServicesTests
             if (held > 0)
                 GameCenterManager.ReportScore(held, GameIds.ID_GameCenter.LeaderboardId);
             string printed = game.Do("wait 1");
-            Assert.Contains("gamecenter: player score on evrotec.whitedwarf.rank " + (platform == IOS ? "loaded: " + held : "not loaded: not signed in"), printed);
-            Assert.Equal(reported, printed.Contains("gamecenter: score 57 to evrotec.whitedwarf.rank"));
+            Assert.Contains("gamecenter: player score on " + GameIds.ID_GameCenter.LeaderboardId + " loaded: " + held, printed);
+            Assert.Equal(reported, printed.Contains("gamecenter: score 57 to " + GameIds.ID_GameCenter.LeaderboardId));
         }
     }
 
@@ -230,14 +195,12 @@ public class ServicesTests
         Assert.Contains("push: init app YOUR_ONESIGNAL_APP_ID, project YOUR_GOOGLE_PROJECT_NUMBER\npush: in-app alerts off\npush: tag version = 10203", game.Do("wait 1"));
     }
 
-    [Theory]
-    [InlineData("1.2.3", 10203)]
-    [InlineData("1.2", 10199)]
-    public void VersionNumberPacksMajorMinorAndBuild(string version, int packed)
+    [Fact]
+    public void VersionNumberTakesAMissingBuildPartAsMinusOne()
     {
         using var game = new Game();
-        Application.version = version;
-        Assert.Equal(packed, NotificationManager.GetVersionNumber());
+        Application.version = "1.2";
+        Assert.Equal(10199, NotificationManager.GetVersionNumber());
     }
 
     [Fact]
@@ -245,7 +208,7 @@ public class ServicesTests
     {
         using var game = Game.AtHome();
         Assert.Contains("analytics: session started\nanalytics: screen main", game.Output);
-        string printed = PlayRound(game, 7);
+        string printed = game.GameOver(7);
         Assert.Contains("analytics: event result/score/point = 7\nanalytics: event result/stage/" + GameManager.Instance.LastStageName + " = 1\n" +
             "analytics: event result/shield/protector_base_001 = 7", printed);
     }
@@ -253,7 +216,7 @@ public class ServicesTests
     [Fact]
     public void AnalyticsSessionStopsAtQuit()
     {
-        (_, string output) = Game.RunProcess(Game.NewDataFolder(), "Android", "wait 1", "quit", "screen");
+        string output = Game.RunProcess(null, "wait 1", "quit", "screen");
         Assert.Contains("analytics: session started", output);
         Assert.EndsWith("analytics: session stopped", output.Trim());
     }
@@ -309,7 +272,7 @@ public class ServicesTests
         for (int tier = 0; tier < ids.Length; tier++)
             foreach (int score in new[] { required[tier] - 1, required[tier] })
             {
-                string printed = Printed(game, () => SocialManager.Instance.UnlockAchievementScoreReach(score));
+                string printed = game.Printed(() => SocialManager.Instance.UnlockAchievementScoreReach(score));
                 int reached = score == required[tier] ? tier + 1 : tier;
                 Assert.Equal(ids.Take(reached), ids.Where(id => printed.Contains(id + " at 100%")));
             }

@@ -13,6 +13,7 @@ public class StoreTests
     const string Ghost1 = CosmosAssets.PROTECTOR_GHOST_001_ITEM_ID;
     const string Ghost2 = CosmosAssets.PROTECTOR_GHOST_002_ITEM_ID;
     const string Star = CosmosAssets.STAR_CURRENCY_ITEM_ID;
+    const string NoAds = CosmosAssets.NO_ADS_LIFETIME_PRODUCT_ID;
 
     static int Balance(string itemId) => StoreInventory.GetItemBalance(itemId);
 
@@ -40,9 +41,6 @@ public class StoreTests
         Transform protector = Game.Find("protector").transform;
         return Enumerable.Range(0, protector.childCount).Select(i => protector.GetChild(i).name).ToArray();
     }
-
-    static bool Playing(string clip) =>
-        Engine.objects.Any(go => go.GetComponent<AudioSource>() is AudioSource s && s.isPlaying && s.clip.name == clip);
 
     static string TapItem(Game game, string itemId) => game.Do($"tap item {Entry(itemId)}");
 
@@ -127,7 +125,7 @@ public class StoreTests
         StoreInventory.GiveItem(Star, stars);
         game.Do("tap shop", "wait 1");
         Assert.DoesNotContain("store:", Buy(game, itemId));
-        Assert.True(Playing("click_error"));
+        Assert.True(Game.Sounding("click_error"));
         Assert.Equal(0, Balance(itemId));
         Assert.Equal(stars, Balance(Star));
         Assert.False(Part(itemId, "buy").activeSelf);
@@ -152,16 +150,9 @@ public class StoreTests
         GameObject half = Game.Find(Dragon + "(Clone)");
         game.Do("wait 1");
         TapItem(game, Dragon);
-        Assert.False(Playing("equip"));
+        Assert.False(Game.Sounding("equip"));
         Assert.Same(half, Game.Find(Dragon + "(Clone)"));
         Assert.True(StoreInventory.IsVirtualGoodEquipped(Dragon));
-    }
-
-    static string GameOver(Game game, int score)
-    {
-        game.Do("tap play", "wait 0.2");
-        GameManager.Instance.AddScore(score);
-        return game.Do("key d", "wait 3");
     }
 
     [Theory]
@@ -176,12 +167,13 @@ public class StoreTests
         using var game = Game.AtHome();
         if (equipped != null)
         {
-            StoreInventory.GiveItem(equipped, 1);
             StoreInventory.EquipVirtualGood(equipped);
+            // Owned in the game's own record only, so that giving it again would reach the store.
+            ProtectorItemManager.Instance.items.Find(d => d.ItemId == equipped).isPurchased = true;
         }
         var goods = new List<string>();
         StoreEvents.OnGoodBalanceChanged += (good, balance, added) => goods.Add(good.ItemId);
-        GameOver(game, score);
+        game.GameOver(score);
         Assert.StartsWith($"phase OVER state IDLE stage 1 score {score} ", game.State);
         Assert.Equal(given == null ? new string[0] : new[] { given }, goods);
     }
@@ -194,7 +186,7 @@ public class StoreTests
         TapItem(game, Dragon);
         game.Do("tap shop");
         Assert.False(Shows("shop new icon"));
-        GameOver(game, 50);
+        game.GameOver(50);
         Assert.True(Shows("home new icon"));
         game.Do("tap home", "wait 1");
         Assert.True(Shows("shop new icon"));
@@ -226,8 +218,8 @@ public class StoreTests
         StoreEvents.OnMarketPurchaseStarted += _ => loading = UIManager.Instance.IsLoadingPanelOn();
         string printed = game.Do("tap noads");
         Assert.True(loading);
-        Assert.Contains("store: market purchase of com.dalrovio.whitedwarf.no_ads_001 for $1.99 started", printed);
-        Assert.Contains("store: market purchase of com.dalrovio.whitedwarf.no_ads_001 cancelled: not paid", printed);
+        Assert.Contains("store: market purchase of " + NoAds + " for $1.99 started", printed);
+        Assert.Contains("store: market purchase of " + NoAds + " cancelled: not paid", printed);
         Assert.False(Shows("loading"));
         Assert.True(Shows("purchase failed popup"));
         Assert.Equal(0, Balance(CosmosAssets.NO_ADS_LTVG.ItemId));
@@ -242,7 +234,7 @@ public class StoreTests
         using var game = Game.AtHome();
         SoomlaStore.MarketPays = true;
         string printed = game.Do("tap noads");
-        Assert.Contains("store: market purchase of com.dalrovio.whitedwarf.no_ads_001 paid", printed);
+        Assert.Contains("store: market purchase of " + NoAds + " paid", printed);
         Assert.True(AdmobManager.Instance.IsAdsRestricted);
         Assert.Contains("ads: banner android-banner hidden", printed);
         Assert.Contains("analytics: event purchase/no_ads/no_ads = 1", printed);
