@@ -81,9 +81,8 @@ namespace UnityEngine
 
     public sealed class Material : Object
     {
-        internal readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
-
-        public void SetTextureOffset(string name, Vector2 offset) => textureOffsets[name] = offset;
+        /// <summary>Nothing is drawn, so the offset changes nothing.</summary>
+        public void SetTextureOffset(string name, Vector2 offset) { }
     }
 
     public class Renderer : Component

@@ -9,17 +9,9 @@ namespace GoogleMobileAds.Api
 {
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
+        public static readonly AdSize Banner = new AdSize();
 
-        readonly int width, height;
-
-        AdSize(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public override string ToString() => width + "x" + height;
+        AdSize() { }
     }
 
     public class AdRequest

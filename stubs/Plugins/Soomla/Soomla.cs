@@ -33,14 +33,10 @@ namespace Soomla.Store
 
     public abstract class VirtualItem
     {
-        public readonly string Name;
-        public readonly string Description;
         public readonly string ItemId;
 
         protected VirtualItem(string name, string description, string itemId)
         {
-            Name = name;
-            Description = description;
             ItemId = itemId;
         }
     }
@@ -73,13 +69,8 @@ namespace Soomla.Store
     {
         public enum EquippingModel { CATEGORY }
 
-        public readonly EquippingModel Equipping;
-
         public EquippableVG(EquippingModel equippingModel, string name, string description, string itemId, PurchaseType purchaseType)
-            : base(name, description, itemId, purchaseType)
-        {
-            Equipping = equippingModel;
-        }
+            : base(name, description, itemId, purchaseType) { }
     }
 
     public class VirtualCurrency : VirtualItem
