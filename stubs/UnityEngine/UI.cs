@@ -61,12 +61,13 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Setting isOn to a new value fires onValueChanged; in an active group, turning one on turns the
-    /// others off, and the last one on stays on.</summary>
+    /// <summary>An on/off switch: setting isOn to a new value fires onValueChanged. While the toggle is active in a
+    /// group, turning it on turns the group's other toggles off, and it cannot be turned off while none of them is on.</summary>
     public class Toggle : MonoBehaviour
     {
+        // The scene sets m_IsOn by name, as the loader fills in a serialized field.
         [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
+        [SerializeField] ToggleGroup groupValue;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public class ToggleEvent : UnityEvent<bool> { }
@@ -78,42 +79,57 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value)
                     return;
-                m_IsOn = value;
-                if (m_Group != null && enabled && gameObject.activeInHierarchy && (m_IsOn || !m_Group.AnyTogglesOn()))
+                ToggleGroup shared = ActiveIn();
+                if (shared != null && !value && !shared.HasOtherOn(this))
                 {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this);
+                    // The only one on stays on; its listeners hear so, to stay in step with it.
+                    onValueChanged.Invoke(true);
+                    return;
                 }
-                onValueChanged.Invoke(m_IsOn);
+                m_IsOn = value;
+                if (shared != null && value)
+                    shared.TurnOffAllBut(this);
+                onValueChanged.Invoke(value);
             }
         }
 
         public ToggleGroup group
         {
-            get { return m_Group; }
+            get { return groupValue; }
             set
             {
-                m_Group = value;
-                if (value == null)
-                    return;
-                value.toggles.Add(this);
-                if (m_IsOn && enabled && gameObject.activeInHierarchy)
-                    value.NotifyToggleOn(this);
+                groupValue = value;
+                if (m_IsOn && ActiveIn() != null)
+                    groupValue.TurnOffAllBut(this);
             }
         }
+
+        /// <summary>The group, when this toggle is enabled and active in the hierarchy; otherwise null.</summary>
+        ToggleGroup ActiveIn() => groupValue != null && enabled && gameObject.activeInHierarchy ? groupValue : null;
     }
 
+    /// <summary>Keeps no list: its toggles are the scene's toggles that name it as their group, so a clone of a
+    /// prefab holding a group and its toggles works as the original does.</summary>
     public class ToggleGroup : MonoBehaviour
     {
-        internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        internal bool AnyTogglesOn() => toggles.Exists(t => t && t.isOn);
-
-        internal void NotifyToggleOn(Toggle on)
+        List<Toggle> Toggles()
         {
-            foreach (Toggle t in toggles.ToArray())
+            var found = new List<Toggle>();
+            foreach (MonoBehaviour b in Engine.behaviours)
             {
-                if (t != on && t && t.isOn)
+                if (b is Toggle t && !t.destroyed && t.group == this)
+                    found.Add(t);
+            }
+            return found;
+        }
+
+        internal bool HasOtherOn(Toggle toggle) => Toggles().Exists(t => t != toggle && t.isOn);
+
+        internal void TurnOffAllBut(Toggle toggle)
+        {
+            foreach (Toggle t in Toggles())
+            {
+                if (t != toggle)
                     t.isOn = false;
             }
         }
