@@ -4,22 +4,19 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnionAssets.FLE
-{
-    /// <summary>What the plug-in's answers share: whether the call succeeded.</summary>
-    public abstract class ISN_Result
-    {
-        public bool IsSucceeded { get; }
+// The game's code has `using UnionAssets.FLE;` but names nothing from it.
+namespace UnionAssets.FLE { }
 
-        protected ISN_Result(bool succeeded) { IsSucceeded = succeeded; }
-    }
-}
-
-public class ISN_CheckUrlResult : UnionAssets.FLE.ISN_Result
+public class ISN_CheckUrlResult
 {
+    public bool IsSucceeded { get; }
     public string url { get; }
 
-    internal ISN_CheckUrlResult(string url, bool succeeded) : base(succeeded) { this.url = url; }
+    internal ISN_CheckUrlResult(string url, bool succeeded)
+    {
+        this.url = url;
+        IsSucceeded = succeeded;
+    }
 }
 
 public class GK_Score
@@ -31,11 +28,16 @@ public class GK_Score
     public long GetLongScore() => score;
 }
 
-public class GK_PlayerScoreLoadedResult : UnionAssets.FLE.ISN_Result
+public class GK_PlayerScoreLoadedResult
 {
+    public bool IsSucceeded { get; }
     public GK_Score loadedScore { get; }
 
-    internal GK_PlayerScoreLoadedResult(GK_Score score, bool succeeded) : base(succeeded) { loadedScore = score; }
+    internal GK_PlayerScoreLoadedResult(GK_Score score, bool succeeded)
+    {
+        loadedScore = score;
+        IsSucceeded = succeeded;
+    }
 }
 
 public static class GameCenterManager
