@@ -182,16 +182,16 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool enabledValue = true;
 
         public bool enabled
         {
-            get { return m_Enabled; }
+            get { return enabledValue; }
             set
             {
-                if (m_Enabled == value)
+                if (enabledValue == value)
                     return;
-                m_Enabled = value;
+                enabledValue = value;
                 if (this is MonoBehaviour b)
                     Engine.Refresh(b);
             }

@@ -18,26 +18,26 @@ namespace UnityEngine
 
     public sealed class CircleCollider2D : Collider2D
     {
-        [SerializeField] float m_Radius = 0.5f;
-        [SerializeField] Vector2 m_Offset;
+        [SerializeField] float radiusValue = 0.5f;
+        [SerializeField] Vector2 offsetValue;
 
         public float radius
         {
-            get { return m_Radius; }
-            set { m_Radius = value; }
+            get { return radiusValue; }
+            set { radiusValue = value; }
         }
 
         public Vector2 offset
         {
-            get { return m_Offset; }
-            set { m_Offset = value; }
+            get { return offsetValue; }
+            set { offsetValue = value; }
         }
 
         internal override void WorldCircle(out Vector2 center, out float worldRadius)
         {
-            center = transform.TransformPoint(m_Offset);
+            center = transform.TransformPoint(offsetValue);
             Vector3 scale = transform.lossyScale;
-            worldRadius = m_Radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
+            worldRadius = radiusValue * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
         }
     }
 

@@ -22,8 +22,8 @@ namespace UnityEngine
     /// <summary>An orthographic camera with no rotation.</summary>
     public sealed class Camera : Behaviour
     {
-        [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] Color m_BackgroundColor;
+        [SerializeField] float orthographicSizeValue = 5f;
+        [SerializeField] Color backgroundColorValue;
 
         /// <summary>The first active, enabled camera.</summary>
         public static Camera main
@@ -42,14 +42,14 @@ namespace UnityEngine
 
         public float orthographicSize
         {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
+            get { return orthographicSizeValue; }
+            set { orthographicSizeValue = value; }
         }
 
         public Color backgroundColor
         {
-            get { return m_BackgroundColor; }
-            set { m_BackgroundColor = value; }
+            get { return backgroundColorValue; }
+            set { backgroundColorValue = value; }
         }
 
         public float aspect => Screen.width / (float)Screen.height;
@@ -95,41 +95,30 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] Sprite spriteValue;
+        [SerializeField] Color colorValue = Color.white;
 
         public Sprite sprite
         {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
+            get { return spriteValue; }
+            set { spriteValue = value; }
         }
 
         public Color color
         {
-            get { return m_Color; }
-            set { m_Color = value; }
+            get { return colorValue; }
+            set { colorValue = value; }
         }
     }
 
+    /// <summary>Nothing is drawn here and nothing reads a line back, so its width, colours and points are not kept.</summary>
     public sealed class LineRenderer : Renderer
     {
-        internal float startWidth, endWidth;
-        internal Color startColor, endColor;
-        internal readonly Vector3[] positions = new Vector3[2];
+        public void SetWidth(float start, float end) { }
 
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
+        public void SetColors(Color start, Color end) { }
 
-        public void SetColors(Color start, Color end)
-        {
-            startColor = start;
-            endColor = end;
-        }
-
-        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public sealed class AudioClip : Object
@@ -146,34 +135,34 @@ namespace UnityEngine
     /// <summary>Plays its clip for the clip's length in real time, or on end when looping.</summary>
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] AudioClip m_Clip;
-        [SerializeField] float m_Volume = 1f;
-        [SerializeField] bool m_Loop;
+        [SerializeField] AudioClip clipValue;
+        [SerializeField] float volumeValue = 1f;
+        [SerializeField] bool loopValue;
         bool playing, paused;
         double startedAt, pausedAfter;
 
         public AudioClip clip
         {
-            get { return m_Clip; }
-            set { m_Clip = value; }
+            get { return clipValue; }
+            set { clipValue = value; }
         }
 
         public float volume
         {
-            get { return m_Volume; }
-            set { m_Volume = Mathf.Clamp(value, 0f, 1f); }
+            get { return volumeValue; }
+            set { volumeValue = Mathf.Clamp(value, 0f, 1f); }
         }
 
         public bool loop
         {
-            get { return m_Loop; }
-            set { m_Loop = value; }
+            get { return loopValue; }
+            set { loopValue = value; }
         }
 
         double Elapsed => paused ? pausedAfter : Time.unscaledNow - startedAt;
 
         public bool isPlaying =>
-            playing && !paused && m_Clip != null && enabled && gameObject.activeInHierarchy && (m_Loop || Elapsed < m_Clip.length);
+            playing && !paused && clipValue != null && enabled && gameObject.activeInHierarchy && (loopValue || Elapsed < clipValue.length);
 
         public void Play()
         {
@@ -216,18 +205,18 @@ namespace UnityEngine
     /// placeholder of length 0.</summary>
     public sealed class Animation : Behaviour
     {
-        [SerializeField] string[] m_Clips = new string[0];
-        [SerializeField] float[] m_Lengths = new float[0];
+        [SerializeField] string[] clipsValue = new string[0];
+        [SerializeField] float[] lengthsValue = new float[0];
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         string playingClip;
         double endsAt;
 
         internal void AddClip(string name, float length)
         {
-            Array.Resize(ref m_Clips, m_Clips.Length + 1);
-            Array.Resize(ref m_Lengths, m_Lengths.Length + 1);
-            m_Clips[m_Clips.Length - 1] = name;
-            m_Lengths[m_Lengths.Length - 1] = length;
+            Array.Resize(ref clipsValue, clipsValue.Length + 1);
+            Array.Resize(ref lengthsValue, lengthsValue.Length + 1);
+            clipsValue[clipsValue.Length - 1] = name;
+            lengthsValue[lengthsValue.Length - 1] = length;
         }
 
         /// <summary>The clip now playing, if any.</summary>
@@ -239,8 +228,8 @@ namespace UnityEngine
             {
                 if (!states.TryGetValue(name, out AnimationState state))
                 {
-                    int index = Array.IndexOf(m_Clips, name);
-                    state = new AnimationState { length = index < 0 ? 0f : m_Lengths[index] };
+                    int index = Array.IndexOf(clipsValue, name);
+                    state = new AnimationState { length = index < 0 ? 0f : lengthsValue[index] };
                     states[name] = state;
                 }
                 return state;
@@ -250,7 +239,7 @@ namespace UnityEngine
         public bool isPlaying => playingClip != null && enabled && gameObject.activeInHierarchy && Time.now < endsAt;
 
         /// <summary>Plays the first clip.</summary>
-        public bool Play() => m_Clips.Length > 0 && Play(m_Clips[0]);
+        public bool Play() => clipsValue.Length > 0 && Play(clipsValue[0]);
 
         public bool Play(string animation)
         {

@@ -25,12 +25,12 @@ namespace UnityEngine.UI
 
     public class Graphic : MonoBehaviour
     {
-        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] Color colorValue = Color.white;
 
         public Color color
         {
-            get { return m_Color; }
-            set { m_Color = value; }
+            get { return colorValue; }
+            set { colorValue = value; }
         }
 
         public RectTransform rectTransform => transform as RectTransform;
@@ -41,23 +41,23 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Sprite spriteValue;
 
         public Sprite sprite
         {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
+            get { return spriteValue; }
+            set { spriteValue = value; }
         }
     }
 
     public class Text : Graphic
     {
-        [SerializeField] string m_Text = string.Empty;
+        [SerializeField] string textValue = string.Empty;
 
         public string text
         {
-            get { return m_Text; }
-            set { m_Text = value; }
+            get { return textValue; }
+            set { textValue = value; }
         }
     }
 
@@ -65,8 +65,8 @@ namespace UnityEngine.UI
     /// group, turning it on turns the group's other toggles off, and it cannot be turned off while none of them is on.</summary>
     public class Toggle : MonoBehaviour
     {
-        // The scene sets m_IsOn by name, as the loader fills in a serialized field.
-        [SerializeField] bool m_IsOn;
+        // The scene sets onValue by name, as a scene load fills in a serialized field.
+        [SerializeField] bool onValue;
         [SerializeField] ToggleGroup groupValue;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -74,10 +74,10 @@ namespace UnityEngine.UI
 
         public bool isOn
         {
-            get { return m_IsOn; }
+            get { return onValue; }
             set
             {
-                if (m_IsOn == value)
+                if (onValue == value)
                     return;
                 ToggleGroup shared = ActiveIn();
                 if (shared != null && !value && !shared.HasOtherOn(this))
@@ -86,7 +86,7 @@ namespace UnityEngine.UI
                     onValueChanged.Invoke(true);
                     return;
                 }
-                m_IsOn = value;
+                onValue = value;
                 if (shared != null && value)
                     shared.TurnOffAllBut(this);
                 onValueChanged.Invoke(value);
@@ -99,7 +99,7 @@ namespace UnityEngine.UI
             set
             {
                 groupValue = value;
-                if (m_IsOn && ActiveIn() != null)
+                if (onValue && ActiveIn() != null)
                     groupValue.TurnOffAllBut(this);
             }
         }
