@@ -193,6 +193,7 @@ public class AdmobManager : Singleton<AdmobManager>
 	public void HandleInterstitialClosed(object sender, EventArgs args)
 	{
 		// release this object
+		interstitial.Destroy();
 		interstitial = null;
 
 		// reserve next ad

@@ -60,6 +60,7 @@ public class BackgroundStarEffect : MonoBehaviour
 		{
 			StopAllCoroutines();
 			StartCoroutine(Fadeout(0, Random.Range(0.0f, 6.0f)));
+			StartCoroutine(Move());
 		}
 	}
 

@@ -34,6 +34,7 @@ public class BrowninanBehaviour : ProjectileBehaviour {
 		// 무작위 방향으로 이동하려는 성질을 갖본 방향 설정
 		float currentDegree = UnityEngine.Random.Range(0f, 360f) * Mathf.Deg2Rad;
 		currentVelocity = new Vector3(1f * Mathf.Cos(currentDegree), 1f * Mathf.Sin(currentDegree), 0f);
+		targetVelocity = currentVelocity;
 		phase = (0 < UnityEngine.Random.Range(0, 2)) ? eBRAWNIAN_PHASE.INSANE : eBRAWNIAN_PHASE.SANE;
 		pastTimeForInterval = 0f;
 		// Starts invisible; TraceBehaviour grows it toward (1, 0.75, 1) at rate 3 per second.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -69,17 +70,16 @@ public class CachedDataManager : Singleton<CachedDataManager>
 		if (savedTimeString == null || savedTimeString.Trim().Length == 0)
 			return;
 
-		// DateTime.Parse depends on the current culture matching the one used at save time; an
-		// unparsable value throws here and stops Awake.
-		LastFreeGiftReceivedTime = DateTime.Parse(AESDecrypt256(savedTimeString));
+		// Parsed in the invariant culture it was saved in, so a change of locale reads it the same.
+		LastFreeGiftReceivedTime = DateTime.Parse(AESDecrypt256(savedTimeString), CultureInfo.InvariantCulture);
 	}
 
 	public void SaveLastFreeGiftReceivedTime() 
 	{
 		LastFreeGiftReceivedTime = DateTime.Now;
-		// Local time is stored as text with the current culture's format, and
+		// Local time is stored as text in the invariant culture's format, and
 		// LoadLastFreeGiftReceivedTime parses it back the same way.
-		PlayerPrefs.SetString(PlayerPrefsKey_LastFreeGiftReceivedTime, AESEncrypt256(LastFreeGiftReceivedTime.ToString()));
+		PlayerPrefs.SetString(PlayerPrefsKey_LastFreeGiftReceivedTime, AESEncrypt256(LastFreeGiftReceivedTime.ToString(CultureInfo.InvariantCulture)));
 		PlayerPrefs.Save();
 	}
 

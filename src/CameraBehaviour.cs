@@ -119,6 +119,10 @@ public class CameraBehaviour : MonoBehaviour
 			yield return null;
 		}
 
+		// Pausing again meanwhile hands the blur to PauseProcess, which keeps it enabled.
+		if (Singleton<UIManager>.Instance.Phase == eUI_PHASE.PAUSE)
+			yield break;
+
 		pauseEffect.enabled = false;
 	}
 

@@ -34,9 +34,8 @@ public class ScatteringEffect : MonoBehaviour
 			// 1 s.
 			lifeTime[i] = distance / maxDistance * 2;
 			float angle = Random.Range(0f, 360f) * Mathf.Deg2Rad;
-			// Destination is offset from this object's own anchored position, while fragments
-			// begin at zero in local space.
-			destinations[i] = new Vector2(rectTransformCached.anchoredPosition.x + Mathf.Cos(angle) * distance, rectTransformCached.anchoredPosition.y + Mathf.Sin(angle) * distance);
+			// Fragments begin at zero in local space and scatter around it.
+			destinations[i] = new Vector2(Mathf.Cos(angle) * distance, Mathf.Sin(angle) * distance);
 		}
 	}
 

@@ -91,12 +91,14 @@ public class SoundManager : Singleton<SoundManager>
         {
             return;
         }
+        // One loop at a time: a loop already running is replaced, not joined.
+        StopAllCoroutines();
         StartCoroutine(PlayAmbientSoundProcess(soundInfo.Clips, channel, soundInfo.volume));
     }
 
     /// <summary>
     /// Checks once per second and starts the next clip in order when the source is idle, wrapping
-    /// to the first; it never ends, so every start adds another loop.
+    /// to the first; it never ends, so PlayAmbientSounds stops the one before it.
     /// </summary>
     IEnumerator PlayAmbientSoundProcess(AudioClip[] clips, eSOUND_CHANNEL channel, float volume)
     {

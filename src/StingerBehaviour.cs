@@ -34,12 +34,10 @@ public class StingerBehaviour : ProjectileBehaviour
 
         pastTime = 0;
 
-        // Atan2 gets (x, y) rather than (y, x), so this angle is measured from the +y axis while
-        // TraceBehaviour places with cos on x; the start angle is therefore mirrored across the
-        // diagonal.
+        // Measured from the +x axis, as TraceBehaviour places with cos on x.
         float x = transformCached.position.x - targetTransform.position.x;
         float y = transformCached.position.y - targetTransform.position.y;
-        currentAngle = Mathf.Atan2(x, y) * Mathf.Rad2Deg;
+        currentAngle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 
         currentDistanceFromTarget = unitData.StartingDistance;
         // Starts invisible; ORBIT mode grows it from zero to OrbitScale.
@@ -66,15 +64,15 @@ public class StingerBehaviour : ProjectileBehaviour
         {
             case eSTINGER_MODE.ORBIT:
                 // pastTime is reset on the switch, so OFFENSE timing starts from zero.
-                if (stingerData.ModeInterval < pastTime)
+                if (stingerData.ModeInterval <= pastTime)
                 {
                     mode = eSTINGER_MODE.OFFENSE;
                     pastTime = 0;
                 }
                 else
                 {
-                    // Progress runs 0..1 over ModeInterval; a ModeInterval of zero makes this a
-                    // division by zero, but the check above switches mode first.
+                    // Progress runs 0..1 over ModeInterval; a ModeInterval of zero switches mode
+                    // above before any division.
                     ActivatedPart.ScaleCubicEasingOut
                     ( 
                         Vector3.zero,

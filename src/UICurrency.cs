@@ -29,10 +29,12 @@ public class UICurrency : MonoBehaviour
             int added = Mathf.Abs(amount - lastCurrency);
             if (1 < added)
             {
+                StopAllCoroutines();
                 StartCoroutine(ChangingCurrency(amount - lastCurrency, lastCurrency, 0.75f));
             }
             else if(0 < added)
             {
+                StopAllCoroutines();
                 currencyText.text = amount.ToString();
                 animationCached.Play("starCurrencyBeat");
             }
@@ -42,7 +44,7 @@ public class UICurrency : MonoBehaviour
             currencyText.text = amount.ToString();
         }
         // Saved before the count coroutine ends, so a new change that arrives during counting
-        // starts from the target value and not from what is on screen.
+        // stops that count and starts from its target value, not from what is on screen.
         lastCurrency = amount;
     }
 

@@ -23,7 +23,8 @@ public class UIFPS : MonoBehaviour
             else {
                 fps = "P";
             }
-            yield return new WaitForSeconds(0.5f);
+            // Real time, so the wait also ends while the time scale is zero.
+            yield return new WaitForSecondsRealtime(0.5f);
             // The text updates about every 0.6 s while running and every 0.5 s otherwise.
             text.text = fps;
         }

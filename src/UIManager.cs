@@ -305,7 +305,7 @@ public class UIManager : Singleton<UIManager>
                 phase = eUI_PHASE.PAUSE;
             }
             else if (phase == eUI_PHASE.PAUSE) {
-                phase = eUI_PHASE.PLAY;
+                Resume();
             }
             else if (phase == eUI_PHASE.HOME) {
                 if (menu.activeSelf) {
@@ -345,13 +345,16 @@ public class UIManager : Singleton<UIManager>
     }
 
     /// <summary>
-    /// Staggers the home buttons; title after 0.4 s, the rest 0.1 s later.
+    /// Staggers the home buttons; title after 0.4 s, the rest 0.1 s later, unless HOME was left
+    /// meanwhile.
     /// </summary>
     private IEnumerator ActivateHomeStateButtons() {
         yield return new WaitForSeconds(0.4f);
+        if (phase != eUI_PHASE.HOME) yield break;
 
         title.Show();
         yield return new WaitForSeconds(0.1f);
+        if (phase != eUI_PHASE.HOME) yield break;
         if (!playButton.gameObject.activeSelf) {
             playButton.gameObject.SetActive(true);
         }
@@ -615,7 +618,7 @@ public class UIManager : Singleton<UIManager>
     private IEnumerator CaptureAndSharingProcess() {
         Singleton<AdmobManager>.Instance.HideBanner();
         // Hides the ad band and shows the watermark so the capture has the watermark and no ads;
-        // the band is restored only if it was on.
+        // the band is restored only if it was on, also when the capture or a Java call fails.
         bool unityAdsBandOn = unityAdsBand.activeSelf;
         if (unityAdsBandOn) {
             unityAdsBand.SetActive(false);
@@ -624,41 +627,45 @@ public class UIManager : Singleton<UIManager>
         // ReadPixels must run after rendering finishes or it captures an unfinished frame.
         yield return new WaitForEndOfFrame();
 
-        int scoreInteger = Mathf.FloorToInt(Singleton<GameManager>.Instance.Score);
-        string path = Application.persistentDataPath + "/share.png";
-        Texture2D image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        image.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        byte[] bytes = image.EncodeToPNG();
-        System.IO.File.WriteAllBytes(path, bytes);
+        try {
+            int scoreInteger = Mathf.FloorToInt(Singleton<GameManager>.Instance.Score);
+            string path = Application.persistentDataPath + "/share.png";
+            Texture2D image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+            image.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+            byte[] bytes = image.EncodeToPNG();
+            Destroy(image);
+            System.IO.File.WriteAllBytes(path, bytes);
 
-        // Uses Android Java classes directly, so this sharing path is Android-only.
-        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
-        intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-        intentObject.Call<AndroidJavaObject>("setType", "image/*");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Best Game Ever!");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "White Dwarf");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "I scored " + scoreInteger + " in #WhiteDwarf\nApp Store: http://apple.co/example\nGoogle Play: http://bit.ly/example");
+            // Uses Android Java classes directly, so this sharing path is Android-only.
+            AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+            AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
+            intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
+            intentObject.Call<AndroidJavaObject>("setType", "image/*");
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Best Game Ever!");
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "White Dwarf");
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "I scored " + scoreInteger + " in #WhiteDwarf\nApp Store: http://apple.co/example\nGoogle Play: http://bit.ly/example");
 
-        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-        AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
-        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
+            AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+            AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
+            AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
 
-        // The image is attached only if the file was written; without it the text is shared alone.
-        bool fileExist = fileObject.Call<bool>("exists");
-        if (fileExist) {
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+            // The image is attached only if the file was written; without it the text is shared alone.
+            bool fileExist = fileObject.Call<bool>("exists");
+            if (fileExist) {
+                intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+            }
+
+            AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            currentActivity.Call("startActivity", intentObject);
         }
-
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
-        currentActivity.Call("startActivity", intentObject);
-
-        if (unityAdsBandOn) {
-            unityAdsBand.SetActive(true);
+        finally {
+            if (unityAdsBandOn) {
+                unityAdsBand.SetActive(true);
+            }
+            watermark.SetActive(false);
+            Singleton<AdmobManager>.Instance.ShowBanner();
         }
-        watermark.SetActive(false);
-        Singleton<AdmobManager>.Instance.ShowBanner();
     }
 
     public void RestorePurchases() {

@@ -153,8 +153,8 @@ public class GameplayTests
             Assert.InRange(turned, -0.1f, 0.1f);
         if (type == ARROW_UNIT) // fast on offense, then slow while kiting
             Assert.True(speeds.Max() > 1.8f && speeds.Skip(speeds.IndexOf(speeds.Max())).Min() < 0.8f);
-        if (type == STINGER_UNIT) // orbits, then spirals in
-            Assert.True(path[50].magnitude > 14.99f && Mathf.Abs(Turn(Angle(path[0]), Angle(path[50]))) > 10f);
+        if (type == STINGER_UNIT) // starts where it was put, orbits, then spirals in
+            Assert.True(Mathf.Abs(Turn(Shield.transform.eulerAngles.z, Angle(path[0]))) < 0.1f && path[50].magnitude > 14.99f && Mathf.Abs(Turn(Angle(path[0]), Angle(path[50]))) > 10f);
         if (type == SQUARE_UNIT || type == CROSS_UNIT || type == STINGER_UNIT) // drift sideways on the way in
             Assert.True(Mathf.Abs(turned) > 10f && path[180].magnitude < 13f);
         if (type == BROWNIAN_UNIT) // wanders

@@ -105,6 +105,8 @@ public class ResultScreenTests
         game.GameOver(0, 2);
         Assert.Equal(2, Stars);
         Assert.Contains("video band", game.Shown);
+        var scattering = (RectTransform)Game.Find("scattering stars").transform;
+        scattering.anchoredPosition = new Vector2(1000f, 1000f); // the stars scatter around the effect wherever it stands
         string printed = game.Do("tap video");
         Assert.Contains("ads: video rewardedVideoZone shown and watched to its end", printed);
         Assert.Contains("analytics: event ads/video/unityads = 3", printed);
@@ -116,6 +118,7 @@ public class ResultScreenTests
         Assert.DoesNotContain("video band", shown);
         game.Do("tap share", "wait 0.5");
         Assert.DoesNotContain("video band", game.Shown);
+        Assert.All(Enumerable.Range(0, 8), i => Assert.InRange(((Vector3)((RectTransform)scattering.GetChild(i)).anchoredPosition).magnitude, 0f, 400f));
     }
 
     [Fact]
@@ -228,6 +231,19 @@ public class ResultScreenTests
         string after = game.Shown;
         Assert.Contains("video band", after);
         Assert.DoesNotContain("watermark", after);
+    }
+
+    [Fact]
+    public void ShareWhoseJavaCallsFailOnIOSStillBringsBackTheAdsAndHidesTheWatermark()
+    {
+        var game = Game.AtHome(RuntimePlatform.IPhonePlayer);
+        game.GameOver(42, 1);
+        string printed = game.Do("tap share", "wait 0.1");
+        Assert.Contains("error: InvalidOperationException: no Java VM on IPhonePlayer", printed);
+        Assert.Contains("ads: banner ios-banner hidden\nads: banner ios-banner shown at Bottom", printed);
+        Assert.Contains("video band", game.Shown);
+        Assert.DoesNotContain("watermark", game.Shown);
+        Assert.ThrowsAny<Exception>(game.Dispose); // the failed call stays in the log
     }
 
     [Fact]

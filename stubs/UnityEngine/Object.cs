@@ -249,6 +249,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
+    }
+
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Field)]

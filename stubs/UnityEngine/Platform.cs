@@ -249,7 +249,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Records and prints each call made through it; a file's exists is answered from the real file.</summary>
+    /// <summary>Records and prints each call made through it; a file's exists is answered from the real file. Off
+    /// Android there is no Java VM, so creating one throws.</summary>
     public class AndroidJavaObject
     {
         readonly string className;
@@ -259,6 +260,8 @@ namespace UnityEngine
 
         internal AndroidJavaObject(string className, object[] args, bool print)
         {
+            if (Application.platform != RuntimePlatform.Android)
+                throw new InvalidOperationException("no Java VM on " + Application.platform);
             this.className = className;
             this.args = args ?? new object[0];
             if (print)

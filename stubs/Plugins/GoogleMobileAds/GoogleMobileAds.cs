@@ -79,6 +79,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) => client.LoadAd(request);
         public bool IsLoaded() => client.IsLoaded();
         public void Show() => client.ShowInterstitial();
+        public void Destroy() => client.DestroyInterstitial();
 
         internal void Loaded() => AdLoaded?.Invoke(this, EventArgs.Empty);
         internal void Closed() => AdClosed?.Invoke(this, EventArgs.Empty);
