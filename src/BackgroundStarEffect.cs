@@ -88,13 +88,13 @@ public class BackgroundStarEffect : MonoBehaviour
 		{
 			if (Singleton<UIManager>.Instance.Phase == eUI_PHASE.PAUSE)
 			{
-				yield return new WaitForSeconds(0.0333f);
+				yield return new WaitForSeconds(Defined.INTERVAL30);
 				continue;
 			}
 
 			transformCached.localScale = Vector3.one * currentScale;
 			spriteRendererCached.color = new Color(1, 1, 1, currentScale / maximumScale);
-			currentScale -= timeFactor * 0.0333f;
+			currentScale -= timeFactor * Defined.INTERVAL30;
 
 			if (currentScale < 0) 
 			{
@@ -111,7 +111,7 @@ public class BackgroundStarEffect : MonoBehaviour
 				yield break;
 			}
 
-			yield return new WaitForSeconds(0.0333f);
+			yield return new WaitForSeconds(Defined.INTERVAL30);
 		}
 	}
 
@@ -127,13 +127,13 @@ public class BackgroundStarEffect : MonoBehaviour
 		{
 			if (Singleton<UIManager>.Instance.Phase == eUI_PHASE.PAUSE)
 			{
-				yield return new WaitForSeconds(0.0333f);
+				yield return new WaitForSeconds(Defined.INTERVAL30);
 				continue;
 			}
 
 			transformCached.localScale = Vector3.one * currentScale;
 			spriteRendererCached.color = new Color(1, 1, 1, currentScale / maximumScale);
-			currentScale += timeFactor * 0.0333f;
+			currentScale += timeFactor * Defined.INTERVAL30;
 
 			if (maximumScale < currentScale) 
 			{
@@ -144,7 +144,7 @@ public class BackgroundStarEffect : MonoBehaviour
 				yield break;
 			}
 
-			yield return new WaitForSeconds(0.0333f);
+			yield return new WaitForSeconds(Defined.INTERVAL30);
 		}
 
 	}
@@ -155,11 +155,11 @@ public class BackgroundStarEffect : MonoBehaviour
 		{
 			if (Singleton<UIManager>.Instance.Phase == eUI_PHASE.PAUSE)
 			{
-				yield return new WaitForSeconds(0.0333f);
+				yield return new WaitForSeconds(Defined.INTERVAL30);
 				continue;
 			}
 
-			transformCached.Translate(new Vector3(0.0333f * speed, 0, 0));
+			transformCached.Translate(new Vector3(Defined.INTERVAL30 * speed, 0, 0));
 
 			// Past 60% of the width the star jumps back 120%, re-entering from the left edge.
 			if (screenWidth * 0.6 < transformCached.position.x) 
@@ -167,7 +167,7 @@ public class BackgroundStarEffect : MonoBehaviour
 				transformCached.Translate(new Vector3(-screenWidth * 1.2f, 0, 0));
 			}
 
-			yield return new WaitForSeconds(0.0333f);
+			yield return new WaitForSeconds(Defined.INTERVAL30);
 		}
 	}
 

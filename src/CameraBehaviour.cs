@@ -135,7 +135,7 @@ public class CameraBehaviour : MonoBehaviour
 		{
 			// Size grows with the square root of height/width and is 10 at 16:9 portrait; 1.333
 			// gives about 8.66.
-			cameraCached.orthographicSize = 10f * Mathf.Sqrt(0.562f * currentAspectRatio);
+			cameraCached.orthographicSize = 10f * Mathf.Sqrt(Defined.ASPECT_RATIO_16_9 * currentAspectRatio);
 			aspectRatio = currentAspectRatio;
 			currentOrthographicSize = cameraCached.orthographicSize;
 

@@ -191,7 +191,7 @@ public class LaserBehaviour : UnitBehaviour {
 			Vector3 direction = transformCached.position - targetTransform.position;
 			// Stability is read as a percentage; at 50 the beam stops 0.5 units from the core's
 			// centre.
-			float stability = Singleton<GameManager>.Instance.Center.Stability / 100f;
+			float stability = Singleton<GameManager>.Instance.Center.Stability / CenterBehaviour.MAX_STABILITY;
 			Vector3 endPosition = targetTransform.position + direction.normalized * stability * 1f;
 
 			line.SetPosition(0, transformCached.position);

@@ -300,8 +300,8 @@ public class UIManager : Singleton<UIManager>
     }
 	private void EscapeButtonCheck() {
 		if (Input.GetKeyUp(KeyCode.Escape)) {
-            // Phase value 0 is treated like PLAY here.
-            if (phase == eUI_PHASE.PLAY || phase == 0) {
+            // TUTORIAL is treated like PLAY here.
+            if (phase == eUI_PHASE.PLAY || phase == eUI_PHASE.TUTORIAL) {
                 phase = eUI_PHASE.PAUSE;
             }
             else if (phase == eUI_PHASE.PAUSE) {
