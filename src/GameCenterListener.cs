@@ -18,8 +18,7 @@ public class GameCenterListener : MonoBehaviour {
             // the device never lowers it.
             if (currentScore < Singleton<GameManager>.Instance.HighScore)
             {
-                // HighScore is cast to long to match the leaderboard's integer score type.
-                GameCenterManager.ReportScore((long)Singleton<GameManager>.Instance.HighScore, GameIds.ID_GameCenter.LeaderboardId);
+                GameCenterManager.ReportScore(Singleton<GameManager>.Instance.HighScore, GameIds.ID_GameCenter.LeaderboardId);
             }
         }
     }

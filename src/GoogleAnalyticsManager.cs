@@ -12,18 +12,16 @@ public class GoogleAnalyticsManager : Singleton<GoogleAnalyticsManager>
 
     public void ReportResult()
     {
-        // Scores and stage are cast to long because the event value is an integer; any fractional
-        // part of the score is dropped.
-        googleAnalytics.LogEvent("result", "score", "point", (long)Singleton<GameManager>.Instance.LastScore);
-        googleAnalytics.LogEvent("result", "stage", Singleton<GameManager>.Instance.LastStageName, (long)Singleton<GameManager>.Instance.Stage);
+        googleAnalytics.LogEvent("result", "score", "point", Singleton<GameManager>.Instance.LastScore);
+        googleAnalytics.LogEvent("result", "stage", Singleton<GameManager>.Instance.LastStageName, Singleton<GameManager>.Instance.Stage);
         // Throws if no protector item is equipped, so this needs an equipped item to exist before
         // a result is reported.
-        googleAnalytics.LogEvent("result", "shield", Singleton<ProtectorItemManager>.Instance.GetEquippedItem().ItemId, (long)Singleton<GameManager>.Instance.LastScore);
+        googleAnalytics.LogEvent("result", "shield", Singleton<ProtectorItemManager>.Instance.GetEquippedItem().ItemId, Singleton<GameManager>.Instance.LastScore);
     }
 
     public void ReportUnityAds()
     {
-        googleAnalytics.LogEvent("ads", "video", "unityads", (long)Singleton<GameManager>.Instance.Stage);
+        googleAnalytics.LogEvent("ads", "video", "unityads", Singleton<GameManager>.Instance.Stage);
     }
 
     public void ReportBannerClicked()

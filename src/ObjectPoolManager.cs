@@ -52,7 +52,7 @@ public class ObjectPoolManager : Singleton<ObjectPoolManager>
             catalog[i].Pool = new List<GameObject>(catalog[i].size);
             for (int j = 0; j < catalog[i].size; ++j)
             {
-                GameObject dummy = GameObject.Instantiate(catalog[i].objectPrefab) as GameObject;
+                GameObject dummy = GameObject.Instantiate(catalog[i].objectPrefab);
                 dummy.SetActive(false);
                 catalog[i].Pool.Add(dummy);
             }
@@ -87,7 +87,7 @@ public class ObjectPoolManager : Singleton<ObjectPoolManager>
         }
         
         // new instantiate
-        var dummy = GameObject.Instantiate(objectPool.objectPrefab) as GameObject;
+        var dummy = GameObject.Instantiate(objectPool.objectPrefab);
         // When every object is in use, the pool grows by one and never shrinks.
         dummy.SetActive(false);
         objectPool.Pool.Add(dummy);

@@ -51,7 +51,7 @@ public class UICurrency : MonoBehaviour
     private IEnumerator ChangingCurrency(int added, int old, float duration)
     {
         int integerCurrent = old;
-        float current = (float)old;
+        float current = old;
         // Ten ticks per second: a duration of 0.75 floors to 7 ticks. Counting from 10 up to 24
         // adds 2 each tick.
         int step = Mathf.FloorToInt(duration*10);

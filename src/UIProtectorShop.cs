@@ -119,7 +119,7 @@ public class UIProtectorShop : MonoBehaviour
 	private void CreateItemUI(ProtectorItemData itemData)
 	{
 		//Create UI instance.
-		GameObject itemGameObject = Instantiate(itemUIPrefab) as GameObject;
+		GameObject itemGameObject = Instantiate(itemUIPrefab);
 
 		//Get rect transform.
 		RectTransform itemRect = itemGameObject.GetComponent<RectTransform>();

@@ -30,7 +30,7 @@ public class UIScoreLabel : MonoBehaviour
 	private void UpdateScore()
 	{
 		//Update score.
-		int tempScore = (int)Mathf.FloorToInt(Singleton<GameManager>.Instance.Score);
+		int tempScore = Mathf.FloorToInt(Singleton<GameManager>.Instance.Score);
 
 		//Only update text when score is changed.
 		if(this.score != tempScore)
