@@ -83,10 +83,10 @@ public class CachedDataManager : Singleton<CachedDataManager>
 		PlayerPrefs.Save();
 	}
 
-	string AESEncrypt256(string score) 
+	string AESEncrypt256(string text) 
 	{
 		var rm = new RijndaelManaged();
-		var msgBytes = Encoding.Unicode.GetBytes(score);
+		var msgBytes = Encoding.Unicode.GetBytes(text);
 		// The PBKDF2 salt is built from the salt constant's length plus the score key, so every
 		// stored value shares one key and IV; changing either constant makes existing saves
 		// unreadable.
@@ -104,9 +104,7 @@ public class CachedDataManager : Singleton<CachedDataManager>
 		memoryStream.Close();
 		cryptoStream.Close();
 
-		var result = Convert.ToBase64String(encryptBytes);
-
-		return result;
+		return Convert.ToBase64String(encryptBytes);
 	}
 
 	/// <summary>
@@ -130,9 +128,7 @@ public class CachedDataManager : Singleton<CachedDataManager>
 			memoryStream.Close();
 			cryptoStream.Close();
 
-			var result = Encoding.Unicode.GetString(decryptBytes, 0, readCount);
-
-			return result;
+			return Encoding.Unicode.GetString(decryptBytes, 0, readCount);
 		} catch (Exception) {
 			return "0";
 		}

@@ -48,14 +48,14 @@ public class ProtectorItemManager : Singleton<ProtectorItemManager>
     /// </summary>
     private void SetData()
     {
-        List<string> items = CosmosAssets.PROTECTOR_CATEGORY.GoodItemIds;
+        List<string> itemIds = CosmosAssets.PROTECTOR_CATEGORY.GoodItemIds;
 
-        for (int i = 0; i < items.Count; i++)
+        for (int i = 0; i < itemIds.Count; i++)
         {
-            string itemId = items[i];
-            ProtectorItemData virtualGood = GetProtectorItem(itemId);
+            string itemId = itemIds[i];
+            ProtectorItemData itemData = GetProtectorItem(itemId);
 
-            virtualGood.SetDataForUI();
+            itemData.SetDataForUI();
         }
     }
 

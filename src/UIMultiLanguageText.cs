@@ -12,12 +12,12 @@ public class UIMultiLanguageText : MonoBehaviour
     private void Awake() {
         // Find returns the default struct when nothing matches, so that default means no entry for
         // the system language.
-        sMULTI_LANGUAGE test = multiLanguage.Find(x => x.language == Application.systemLanguage);
-        if (test.Equals(default(sMULTI_LANGUAGE))) {
-            test = multiLanguage.Find(x => x.language == SystemLanguage.English);
+        sMULTI_LANGUAGE localized = multiLanguage.Find(x => x.language == Application.systemLanguage);
+        if (localized.Equals(default(sMULTI_LANGUAGE))) {
+            localized = multiLanguage.Find(x => x.language == SystemLanguage.English);
         }
 
         // With no English entry either, the text is set from the default struct.
-        GetComponent<Text>().text = test.text;
+        GetComponent<Text>().text = localized.text;
     }
 }

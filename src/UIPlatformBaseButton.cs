@@ -20,9 +20,9 @@ public class UIPlatformBaseButton : UICommonButton
         base.Awake();
 
         // No match leaves the sprite set in the scene.
-        var test = imageList.Find(x => x.platform == Application.platform);
-        if (!test.Equals(default(sPlatformBaseImage))) {
-            image.sprite = test.Icon;
+        var platformImage = imageList.Find(x => x.platform == Application.platform);
+        if (!platformImage.Equals(default(sPlatformBaseImage))) {
+            image.sprite = platformImage.Icon;
         }
     }
 }
